@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GamemodsPage : AbstractMenuPage
+{
+	public void GoHome ()
+	{
+		UIManager.Instance.ChangePage (0);
+	}
+}

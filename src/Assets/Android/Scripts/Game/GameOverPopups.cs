@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GOInviteFriendsWinLabel : GameOverLabel
+{
+    public int NumberOfPlayerToDisplay = 6;
+    public int DontShowAfterBestScoreOver = 10;
+    public int DontShowAfterTotalSessionsOver = 15;
+
+    public override bool IsAvailable()
+    {
+        return false;        
+    }
+
+    public override void OnButton()
+    {
+        ActionsController.Instance.SendPlayButtonSound();
+        UIManager.Instance.OpenInvitePopup();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class StageLevelStruct
+{
+    public string levelName;
+
+    public List<LevelStruct> stages;
+}

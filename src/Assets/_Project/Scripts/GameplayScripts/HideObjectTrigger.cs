@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class HideObjectTrigger : MonoBehaviour
+{
+    public GameObject[] ObjectsToHide;
+
+    public void OnBallEnter()
+    {
+        for (int i = 0; i < ObjectsToHide.Length; i++)
+        {
+            Destroy(ObjectsToHide[i]);
+        }
+        Destroy(this.gameObject);
+    }
+}

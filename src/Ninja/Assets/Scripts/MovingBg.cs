@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MovingBg : MonoBehaviour
+{
+    public Color currentColor;
+
+    private void Start()
+    {
+        currentColor = GetComponentInChildren<SpriteRenderer>().color;
+    }
+}

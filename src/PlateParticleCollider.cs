@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PlateParticleCollider : MonoBehaviour {
+
+    private ParticleSystem ps;
+
+    private void OnTriggerEnter (Collider other) {
+        ps = Instantiate(DesignData.Instance.ReferencesSettings.plateParticles, Vector3.zero, Quaternion.identity, this.transform);
+        ps.Play();
+        other.gameObject.SetActive(false);
+    }
+}

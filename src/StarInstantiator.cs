@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class StarInstantiator : MonoBehaviour {
+
+    private void Awake () {
+        if (DesignData.Instance.Settings.generateCoins && DesignData.Instance.ReferencesSettings.starObject != null) {
+            Transform objTransform = (Instantiate(DesignData.Instance.ReferencesSettings.starObject, this.transform.position, Quaternion.identity) as CollectableObject).transform;
+            objTransform.SetParent(this.transform);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GOBoosterLabel : GameOverLabel
+{
+    public GOBoosterLabel()
+    {
+
+    }
+}
