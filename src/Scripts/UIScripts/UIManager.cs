@@ -11,6 +11,8 @@ public class UIManager : MonoBehaviour
         private set;
     }
 
+    public static class Pages { public const int Main = 0, CharacterSelect = 5, EndlessGameOver = 6, WinEndless = 15; }
+
     [Header("Dev Parameters")]
     public List<AbstractMenuPage> menuPages;
 
@@ -164,7 +166,7 @@ public class UIManager : MonoBehaviour
         informationPopup.ChangeText(_okText, _infoText);
     }
 
-    public void OpenInformationPopup(string _title, string _info, string _okText, MenuPopup.OnOk _onOk)
+    public void OpenInformationPopup(string _title, string _info, string _okText, MenuPopup.OnOk _onOk = null)
     {
         informationPopup.OpenPopup(_title, _info, _okText, _onOk);
     }

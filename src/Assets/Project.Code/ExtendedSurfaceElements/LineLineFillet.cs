@@ -61,6 +61,13 @@ namespace ExtendedPrimitives
 			Debug.DrawLine(orig, end, Color.yellow);
 		}
 
+		public Vector3 GetXY(float t, ref Vector3 normal)
+		{
+			float thetaFrom = From + (Length * t);
+			normal = new Vector3(Mathf.Cos(thetaFrom), Mathf.Sin(thetaFrom), 0);
+			return GetXY(t);
+		}
+
 		public Vector3 GetXY(float t)
 		{
 			float thetaFrom = From + (Length * t);

@@ -37,7 +37,7 @@ public class ContinueCheckPopup : MonoBehaviour
         get { return popupContainer.activeInHierarchy; }
     }
 
-    public void Init(System.Action _onOk, System.Action _onCancel, System.Action _onTap)
+    public void Init(System.Action _onOk, System.Action _onCancel, System.Action _onTap = null)
     {
         inputRayCast.SetActive(false);
 

@@ -19,6 +19,7 @@ public class NotificationPopup : MenuPopup
     private float timer;
     private bool clicked;
 
+    public const int ACCEPT = 2;
     public float timeToWait = 2.5f;
 
     public void Enter()

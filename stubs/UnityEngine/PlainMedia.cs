@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine's audio, particles and Handheld (Unity is not here): plain, silent and invisible.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool mute { get; set; }
+        public bool loop { get; set; }
+
+        public void Play() { }
+        public void PlayOneShot(AudioClip _clip) { }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public void Play() { }
+        public void Stop() { }
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+}
