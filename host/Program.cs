@@ -8,7 +8,7 @@ public static class Program
 {
     public static void Main(string[] _args)
     {
-        Scene.Load(Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json"));
+        Scene.Load(_args.Length > 0 ? _args[0] : Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json"));
         Engine.Frame();
         Console.WriteLine(Commands.Report());
 
