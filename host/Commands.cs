@@ -24,8 +24,11 @@ public static class Commands
             case "wait":
                 Engine.Run(float.Parse(_parts[1], CultureInfo.InvariantCulture));
                 break;
-            case "show":
+            case "set":
+                Press(() => Set(_parts[1], _parts[2]));
                 break;
+            case "show":
+                return Report() + SceneTools.Report() + SceneProgress.Report();
             default:
                 Debug.LogError("[Host] Unknown command: " + _line);
                 break;
@@ -51,9 +54,9 @@ public static class Commands
     {
         int _dot = _target.LastIndexOf('.');
         string _typeName = _target.Substring(0, _dot), _methodName = _target.Substring(_dot + 1);
-        Type _type = typeof(GameManager).Assembly.GetType(_typeName);
-        Component _component = _type == null ? null : Engine.SceneObjects
-            .Where(_go => _go.activeInHierarchy).Select(_go => _go.GetComponent(_type)).FirstOrDefault(_c => _c != null);
+        string[] _nth = _typeName.Split('#');   // Type#n: the n-th active one (from 0), e.g. one item of a list
+        Type _type = TypeOf(_nth[0]);
+        Component _component = Find(_type, _nth.Length > 1 ? int.Parse(_nth[1]) : 0);
         MethodInfo _method = _type?.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .FirstOrDefault(_m => _m.Name == _methodName && _m.GetParameters().Length == _args.Length);
         if (_component == null || _method == null)
@@ -65,10 +68,60 @@ public static class Commands
         Press(() => _method.Invoke(_component, _values));
     }
 
+    /// <summary>A project type by its name, also inside a namespace (the ExtendedPrimitives meshes).</summary>
+    private static Type TypeOf(string _name)
+    {
+        Assembly _game = typeof(GameManager).Assembly;
+        return _game.GetType(_name) ?? _game.GetTypes().FirstOrDefault(_t => _t.Name == _name);
+    }
+
+    private static Component Find(Type _type, int _index = 0)
+    {
+        return _type == null ? null : Engine.SceneObjects
+            .Where(_go => _go.activeInHierarchy).Select(_go => _go.GetComponent(_type)).Where(_c => _c != null).ElementAtOrDefault(_index);
+    }
+
+    /// <summary>What the inspector (or typing into a field) sets: a field or property, by a path from the component.</summary>
+    public static void Set(string _path, string _value)
+    {
+        string[] _names = _path.Split('.');
+        object _owner = Find(TypeOf(_names[0]));
+        for (int _i = 1; _owner != null && _i < _names.Length; _i++)
+        {
+            if (_owner is System.Collections.IList _items && int.TryParse(_names[_i], out int _index))
+            {
+                _owner = _items[_index];
+                continue;
+            }
+            BindingFlags _flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            FieldInfo _field = _owner.GetType().GetField(_names[_i], _flags);
+            PropertyInfo _property = _field == null ? _owner.GetType().GetProperty(_names[_i], _flags) : null;
+            if (_field == null && _property == null)
+                _owner = null;
+            else if (_i < _names.Length - 1)
+                _owner = _field != null ? _field.GetValue(_owner) : _property.GetValue(_owner);
+            else if (_field != null)
+                _field.SetValue(_owner, Convert(_value, _field.FieldType));
+            else
+                _property.SetValue(_owner, Convert(_value, _property.PropertyType));
+        }
+        if (_owner == null)
+            Debug.LogError("[Host] Nothing active to set: " + _path);
+    }
+
     private static object Convert(string _arg, Type _type)
     {
         if (_type.IsEnum)
             return Enum.Parse(_type, _arg);
+        if (_type.IsGenericType && _type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            System.Collections.IList _list = (System.Collections.IList)Activator.CreateInstance(_type);
+            foreach (string _item in _arg.Split(','))
+                _list.Add(Convert(_item, _type.GetGenericArguments()[0]));
+            return _list;
+        }
+        if (_type == typeof(Mesh))
+            return Engine.SceneObjects.First(_go => _go.name == _arg).GetComponent<MeshFilter>().sharedMesh;
         return System.Convert.ChangeType(_arg, _type, CultureInfo.InvariantCulture);
     }
 
@@ -97,11 +150,16 @@ public static class Commands
         Engine.Log.Clear();
 
         UIManager _ui = UIManager.Instance;
-        _out.AppendLine("page: " + _ui.currentPageIndex + " " + (_ui.currentPage == null ? "-" : _ui.currentPage.GetType().Name));
+        _out.AppendLine("page: " + _ui.currentPageIndex + " " + (_ui.currentPage == null ? "-" : _ui.currentPage.GetType().Name) + Prefabs.Tower());
         foreach (Text _text in _ui.GetComponentsInChildren<Text>())
         {
             if (!string.IsNullOrEmpty(_text.text))
                 _out.AppendLine("  " + PathOf(_text.transform, _ui.transform) + ": " + _text.text);
+        }
+        foreach (Image _image in _ui.GetComponentsInChildren<Image>())
+        {
+            if (_image.fillAmount < 1f)
+                _out.AppendLine("  " + PathOf(_image.transform, _ui.transform) + ": fill " + _image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         }
         return _out.ToString().TrimEnd();
     }

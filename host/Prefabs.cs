@@ -7,10 +7,14 @@ using System.Linq;
 using System.Reflection;
 using ExtendedPrimitives;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Prefabs
 {
-    /// <summary>The tags of each layer's ring segments, by the level files' layer ids (LevelLoader.Layers).</summary>
+    /// <summary>
+    /// The tags of each layer's ring segments, by the level files' layer ids (LevelLoader.Layers): a safe ring, one
+    /// obstacle, perfect, side perfect, hard; the finish circle is one whole ring (one hit finishes the level).
+    /// </summary>
     private static readonly string[][] layerSegments =
     {
         new[] { "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint" },
@@ -18,7 +22,7 @@ public static class Prefabs
         new[] { "Perfect", "obstacle", "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint" },
         new[] { "SidePerfect", "SidePerfect", "obstacle", "WeakPoint", "WeakPoint", "WeakPoint" },
         new[] { "obstacle", "obstacle", "obstacle", "WeakPoint", "WeakPoint", "WeakPoint" },
-        new[] { "Finish", "Finish", "Finish", "Finish", "Finish", "Finish" },
+        new[] { "Finish" },
     };
 
     public static IEnumerable<LayerPrefab> Layers()
@@ -27,7 +31,11 @@ public static class Prefabs
             yield return Layer("Layer" + _id, layerSegments[_id]);
     }
 
-    /// <summary>LayerPrefab + LayerController; child 0 a PillarCircle whose child 0 is the ring's segments.</summary>
+    /// <summary>
+    /// LayerPrefab + LayerController; child 0 a PillarCircle whose child 0 is the ring: its Animation (the circle's
+    /// rotation clip) turns it while it plays, and its children are the segments. Segment 0 faces the arrow when the
+    /// clip starts; the ring turns one segment a second, so segment k faces it k seconds later.
+    /// </summary>
     public static LayerPrefab Layer(string _name, string[] _segments)
     {
         GameObject _root = new GameObject(_name);
@@ -36,14 +44,19 @@ public static class Prefabs
         _pillar.transform.SetParent(_root.transform, false);
         if (_segments.All(_s => _s == "Finish"))
             _pillar.tag = "Finish";
-        GameObject _ring = new GameObject("Ring");
-        _ring.transform.SetParent(_pillar.transform, false);
+        _pillar.AddComponent<Rigidbody>().isKinematic = true;
+        PillarCircle _circle = _pillar.AddComponent<PillarCircle>();
+        Transform _ring = _circle.circleAnim.transform;
+        _ring.name = "Ring";
+        _ring.localPosition = new Vector3(0f, -0.5f, 0f);
+        _circle.circleAnim.clip = new AnimationClip { name = "CircleRotation", length = float.PositiveInfinity };
         float _angle = 360f / _segments.Length;
+        _ring.gameObject.AddComponent<RingRotation>().degreesPerSecond = _angle;
         for (int _i = 0; _i < _segments.Length; _i++)
         {
             GameObject _segment = new GameObject(_segments[_i] + _i);
-            _segment.transform.SetParent(_ring.transform, false);
-            _segment.transform.localRotation = Quaternion.Euler(0f, _i * _angle, 0f);
+            _segment.transform.SetParent(_ring, false);
+            _segment.transform.localRotation = Quaternion.Euler(0f, 90f + _angle / 2f + _i * _angle, 0f);
             _segment.tag = _segments[_i];
             Donut _donut = _segment.AddComponent<Donut>();
             _donut.Angle = _angle;
@@ -52,15 +65,60 @@ public static class Prefabs
             _donut.RadiusSegments = 8;
             _segment.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = _segments[_i] };
         }
-        _pillar.AddComponent<Rigidbody>().isKinematic = true;
-        PillarCircle _circle = _pillar.AddComponent<PillarCircle>();
-        _circle.circleAnim = _pillar.AddComponent<Animation>();
         LayerPrefab _layer = _root.AddComponent<LayerPrefab>();
         _layer.LayerSize = 1f;
         LayerController _controller = _root.AddComponent<LayerController>();
         _controller.layerCircles.Add(_circle);
+        Set(_controller, "lvlFinishInstantiator", _root.AddComponent<LevelFinishInstantiator>());
         Engine.MarkPrefab(_root);
         return _layer;
+    }
+
+    /// <summary>The in-game page's progress animation fills the page's own progress bar; its fever HUD.</summary>
+    public static void InGame(InGamePage _page)
+    {
+        Image _bar = Get<Image>(_page, "progressBarImage");
+        SpriteFillAnimation _fill = _bar.gameObject.AddComponent<SpriteFillAnimation>();
+        Set(_fill, "fillTexture", _bar);
+        Set(_page, "currentProgressionAnimation", _fill);
+
+        // the HUD of the cohort's fever (Type1): it counts the invincibility down
+        OnFireManual _fever = Scene.Add<OnFireManual>("typeOneFireLinearProgress", _page.transform, false);
+        typeof(OnFireManual).GetField("animationsNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_fever, new[] { "OnFireStart", "OnFireEnd" });
+        Set(_page, "typeOneFireLinearProgress", _fever);
+    }
+
+    /// <summary>
+    /// What the tower shows the player: the level's layers, the segment of the circle to shoot that faces the arrow,
+    /// a broken arrow, the donut counter.
+    /// </summary>
+    public static string Tower()
+    {
+        LevelLoader _loader = GameManager.Instance.levelLoader;
+        PillarCircle _circle = Get<PillarCircle>(Get<LayerController>(_loader, "currentLayerController"), "currentCircle");
+        if (_circle == null || !_circle.HasArrow)
+            return "";
+        Collider _facing = Physics.RaycastAll(_circle.transform.position - Vector3.forward * 4f, Vector3.forward, 2f)
+            .Select(_hit => _hit.collider).FirstOrDefault(_c => _c.transform.parent == _circle.circleAnim.transform);
+        GameObject _broken = Get<GameObject>(Get<Arrow>(_circle, "arrow"), "brokeArrowContainer");
+        ScoreUpdater _counter = Get<ScoreUpdater>(_loader, "scoreUpdater");
+        return "\n  tower: " + _loader.currentLevel.name + " layers " + string.Join(",", _loader.currentLevel.layers) + ", "
+            + (_facing == null ? "-" : _facing.name) + " faces the arrow" + (_broken.activeSelf ? ", the arrow is broken" : "")
+            + (_counter.gameObject.activeInHierarchy ? ", donut counter " + _counter.score : "");
+    }
+
+    private static T Get<T>(object _owner, string _field) where T : class
+    {
+        return _owner == null ? null : _owner.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_owner) as T;
+    }
+
+    /// <summary>Sets a serialized field in place of the blank placeholder the scene gave it (the placeholder goes).</summary>
+    private static void Set(Component _owner, string _field, Component _value)
+    {
+        FieldInfo _info = _owner.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (_info.GetValue(_owner) is Component _blank && _blank != null && _blank.transform.parent == _owner.transform)
+            UnityEngine.Object.DestroyImmediate(_blank.gameObject);
+        _info.SetValue(_owner, _value);
     }
 
     /// <summary>A blank prefab carrying the component, its own references joined inside it.</summary>
@@ -83,16 +141,45 @@ public static class Prefabs
         return _disk;
     }
 
+    private static GameObject Pickup(string _name, string _tag)
+    {
+        GameObject _pickup = new GameObject(_name);
+        _pickup.tag = _tag;
+        _pickup.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
+        Engine.MarkPrefab(_pickup);
+        return _pickup;
+    }
+
     /// <summary>The art and prefabs the settings assets point at.</summary>
     public static void Settings(DesignData _design)
     {
+        // The arrow flies on its own Rigidbody; its ray (from `col`, pointing at the ring) is as long as the
+        // cohort's hitPositionOffset: at the end of the flight it reaches the ring's centre, so it meets the segment
+        // in front and a pickup inside, never the back of the ring.
         GameObject _arrow = new GameObject("ArrowContainer");
         GameObject _arrowBody = new GameObject("Arrow");
         _arrowBody.transform.SetParent(_arrow.transform, false);
-        _arrowBody.AddComponent<Arrow>();
+        Rigidbody _body = _arrowBody.AddComponent<Rigidbody>();
+        _body.isKinematic = true;
+        Arrow _arrowScript = _arrowBody.AddComponent<Arrow>();
+        Set(_arrowScript, "rb", _body);
+        _arrowScript.rayCastDistance = 2.5f;
+        Get<GameObject>(_arrowScript, "brokeArrowContainer").SetActive(false);
+        Get<GameObject>(_arrowScript, "finishHitArrowContainer").SetActive(false);
         Engine.MarkPrefab(_arrow);
         _design.ReferencesSettings.arrowPrefab = _arrow;
 
+        _design.ReferencesSettings.finishObjectPrefab = new List<GameObject>();
+        GameObject _wave = Disk("finishWaveAnim");
+        Set(_design.ReferencesSettings.finishWaveAnim = _wave.AddComponent<FinishWaveAnimation>(), "donut", _wave.GetComponent<Donut>());
+
+        // The pickups sit at the centre of their circle: a box filling the ring's inside, where the arrow's ray ends.
+        CollectableObject _coin = Pickup("starObject", "interactable").AddComponent<CollectableObject>();
+        Set(_coin, "coll", _coin.GetComponent<BoxCollider>());
+        _design.ReferencesSettings.starObject = _design.ReferencesSettings.heightStarObject = _coin;
+        GameObject _lightning = Pickup("lightingFloatingObj", "Lightning");
+        Set(_lightning.AddComponent<LightningObject>(), "parent", _lightning.transform);
+        _design.ReferencesSettings.lightingFloatingObj = _lightning;
         _design.ReferencesSettings.insideFill = Disk("insideFill");
         _design.ReferencesSettings.bigInnerNbFill = Disk("bigInnerNbFill");
         _design.ReferencesSettings.smallInnerNbFill = Disk("smallInnerNbFill");
@@ -163,5 +250,34 @@ public static class Prefabs
                 Blank(_value, _depth + 1);
             }
         }
+    }
+}
+
+/// <summary>
+/// The circle's rotation clip: while the ring's Animation plays, the ring turns (from where the clip starts) by
+/// degreesPerSecond; when it stops, the ring stays where it is.
+/// </summary>
+public class RingRotation : MonoBehaviour
+{
+    public float degreesPerSecond;
+
+    private Animation circleAnim;
+    private float startTime = -1f;
+
+    private void Awake()
+    {
+        circleAnim = GetComponent<Animation>();
+    }
+
+    private void Update()
+    {
+        if (!circleAnim.isPlaying)
+        {
+            startTime = -1f;
+            return;
+        }
+        if (startTime < 0f)
+            startTime = Time.time;
+        transform.localRotation = Quaternion.Euler(0f, -degreesPerSecond * (Time.time - startTime), 0f);
     }
 }

@@ -41,7 +41,8 @@ public static class Scene
         Add<PlayerController>("PlayerController");
         Add<SkinManager>("SkinManager");
         Add<AchievementManager>("AchievementManager");
-        Add<AudioManager>("AudioManager");
+        ((List<AudioClip>)typeof(AudioManager).GetField("backgroundMusics", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(Add<AudioManager>("AudioManager"))).AddRange(new[] { new AudioClip { name = "Music0" }, new AudioClip { name = "Music1" } });
         Add<CrossPromotionManager>("CrossPromotionManager");
         Add<BallCoverController>("BallCoverController");
         EnvironmentManager _environment = Add<EnvironmentManager>("EnvironmentManager");
@@ -49,6 +50,7 @@ public static class Scene
         new GameObject("Background").AddComponent<SpriteRenderer>().transform.SetParent(Add<MovingBg>("MovingBg", _environment.transform).transform);
         LevelLoader _loader = Add<LevelLoader>("LevelLoader");
         _loader.Layers.AddRange(Prefabs.Layers());
+        SceneTools.Add(_loader);
 
         UIManager _ui = Add<UIManager>("UI");
         Type[] _pages = { typeof(MainPage), typeof(InGamePage), typeof(LevelSelectorPage), typeof(GamemodsPage),
@@ -65,6 +67,9 @@ public static class Scene
         Add<CameraFlash>("CameraFlash", _ui.transform);
 
         Prefabs.Settings(_design);
+        Prefabs.InGame((InGamePage)_ui.menuPages[(int)MenuPages.InGamePage]);
+        SceneUI.Build(_ui);
+        SceneProgress.Load(_ui);
         for (int _i = 0; _i < created.Count; _i++)
             Join(created[_i]);
         foreach (Text _text in _ui.GetComponentsInChildren<Text>(true))

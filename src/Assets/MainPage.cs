@@ -401,6 +401,7 @@ public class MainPage : AbstractMenuPage
         noAdsButton.interactable = false;
         onNoAdTimer = Time.time + 3f;
         onNoAdClick = true;
+        GameManager.Instance.iapController.PurchaseNoAds(null, OnNoAdsFailed);
     }
 
     public void OnNoAdsPurchaseFail(Product _prod, PurchaseFailureReason _reason)

@@ -281,9 +281,11 @@ public class ActionsController : MonoBehaviour
         onCurrentScoreChanged?.Invoke(_score);
     }
 
+    /// <summary>The player collected soft currency: it is saved, and the new total is sent.</summary>
     public void SendOnPlayerCollectSoftCurrency(int _softCurrency)
     {
-        onSoftCurrencyChanged?.Invoke(_softCurrency);
+        GameManager.Instance.userData.savedData.SoftCurrency += _softCurrency;
+        onSoftCurrencyChanged?.Invoke(GameManager.Instance.userData.savedData.SoftCurrency);
     }
 
     public void SendOnScore()

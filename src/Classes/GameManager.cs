@@ -40,6 +40,8 @@ public class GameManager : MonoBehaviour
     public UserData userData;
     [HideInInspector]
     public AdsController adsController;
+    [HideInInspector]
+    public IAPController iapController;
 
     private AnalyticsController analyticsController;
 
@@ -68,7 +70,7 @@ public class GameManager : MonoBehaviour
     private void Start()
     {
         analyticsController = new AnalyticsController();
-        projectSDK.RegisterPurchaseDelegate(new IAPController());
+        projectSDK.RegisterPurchaseDelegate(iapController = new IAPController());
         projectSDK.SendLoginEvent();
 
         if (string.IsNullOrEmpty(userData.savedData.CohortName))
@@ -187,12 +189,18 @@ public class GameManager : MonoBehaviour
     #region Services
     public void AddFreeCoins(int _coins)
     {
-        userData.savedData.SoftCurrency += _coins;
-        ActionsController.Instance.SendOnPlayerCollectSoftCurrency(userData.savedData.SoftCurrency);
+        ActionsController.Instance.SendOnPlayerCollectSoftCurrency(_coins);
     }
 
     public void RegisterGiftNotification()
     {
+        StartCoroutine(GiftNotification());
+    }
+
+    //the gift page registers before it sets the next gift time: the notification takes it at the end of the frame
+    private IEnumerator GiftNotification()
+    {
+        yield return new WaitForEndOfFrame();
         Debug.Log("[GameManager] Gift notification registered for " + userData.savedData.OpenGiftTimer);
     }
 

@@ -65,6 +65,7 @@ public class IAPController : IPurchaseDelegate
     {
         GameManager.Instance.userData.savedData.RemoveAds = true;
         (UIManager.Instance.currentPage as MainPage).OnNoAdsPurchased();
+        ActionsController.Instance.SendOnRemoveAdsPurchased();
     }
 
     public void PurchaseUnlockLevels(Action<string>  _onComplete, Action _onFail)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Linq;
 
 public class GameOverPage : AbstractMenuPage
 {
@@ -191,6 +192,26 @@ public class GameOverPage : AbstractMenuPage
         this.SetupInformation();
         this.SetupBestScore();
         this.CheckContinue();
+        this.SetUpLabels();
+    }
+
+    private void SetUpLabels()
+    {
+        this.sortedLabels = this.labels.OrderBy(o => o.PriorityLevel).ToList();
+        this.sortedLevelLabels = this.levelLabels.OrderBy(o => o.PriorityLevel).ToList();
+
+        foreach (GameOverLabel label in GameManager.Instance.levelController.currentLevel.isendless ? this.sortedLabels : this.sortedLevelLabels.Concat(this.sortedLabels))
+        {
+            label.Init();
+            if (label.IsAvailable())
+            {
+                label.gameObject.SetActive(true);
+                label.Activate();
+                label.Animate(true);
+                this.activeLabels.Add(label.gameObject);
+            }
+        }
+        this.currentLabelNumber = this.activeLabels.Count;
     }
 
     public override void Hide(OnHideAnimationEnd _hide)

@@ -159,7 +159,7 @@ public class GiftPage : AbstractMenuPage
         {
             this.remainingTime = GameManager.Instance.userData.savedData.OpenGiftTimer.Subtract(UnbiasedTime.Instance.Now());
 
-            if (this.remainingTime.Seconds >= 0)
+            if (this.remainingTime.TotalSeconds >= 0)
             {
                 this.untilNextTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", this.remainingTime.Hours, this.remainingTime.Minutes, this.remainingTime.Seconds);
             }

@@ -135,14 +135,15 @@ public class EditDebugLevel : MonoBehaviour
             filteredValues = filteredValues.Replace("]", string.Empty);
 
 
-            string[] values = filteredValues.Split(',');
+            string[] values = filteredValues.Split(',', System.StringSplitOptions.RemoveEmptyEntries);
             List<int> optionalsPerChunk = new List<int>();
             for (int j = 0; j < values.Length; j++)
             {
                 optionalsPerChunk.Add(int.Parse(values[j]));
             }
 
-            completeInformation.Add(optionalsPerChunk);
+            if (optionalsPerChunk.Count > 0)
+                completeInformation.Add(optionalsPerChunk);
         }
 
         GameManager.Instance.levelLoader.LoadDebugLevel(completeInformation);

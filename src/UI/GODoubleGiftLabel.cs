@@ -27,6 +27,7 @@ public class GODoubleGiftLabel : GameOverLabel
 
     private void TryNetwork()
     {
+        GameManager.Instance.adsController.DisplayRewarded(OnVideoEnd);
     }
 
 
@@ -88,7 +89,7 @@ public class GODoubleGiftLabel : GameOverLabel
             }
 
             //display the earned label
-            earnedLabel.Init("2x" + (!firstGiftOpened ? DesignData.Instance.Settings.freeGiftCurrency : DesignData.Instance.Settings.freeGiftCurrencyFirstGiftOpened));
+            earnedLabel.Init("2x" + (firstGiftOpened ? DesignData.Instance.Settings.freeGiftCurrency : DesignData.Instance.Settings.freeGiftCurrencyFirstGiftOpened));
 
             if(giftPage.onDoubleGift != null)
             {

@@ -14,4 +14,14 @@ public class GOUntilNextLabel : GameOverLabel
         gameObject.SetActive(true);
         uiCoins.text = _coinsUntilNextPrize.ToString();
     }
+
+    public override bool IsAvailable()
+    {
+        return GameManager.Instance.userData.savedData.SoftCurrency < DesignData.Instance.Settings.currencyToBuyPlayerSkin;
+    }
+
+    public override void Activate()
+    {
+        Init(DesignData.Instance.Settings.currencyToBuyPlayerSkin - GameManager.Instance.userData.savedData.SoftCurrency);
+    }
 }

@@ -75,11 +75,13 @@ public class PlatformSDK : IProjectSDK
     public void ShowBanner()
     {
         bannerShown = true;
+        Debug.Log("[SDK] Banner shown");
     }
 
     public void HideBanner()
     {
         bannerShown = false;
+        Debug.Log("[SDK] Banner hidden");
     }
 
     public void PostToLeaderboard(string _ldbId, int _score)

@@ -10,6 +10,8 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         public static bool PointerOverUI;
+        /// <summary>No network: every web request fails (reset with the scene).</summary>
+        public static bool Offline;
         public static string PlayerPrefsFile;
         public static readonly List<string> Log = new List<string>();
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -223,7 +225,7 @@ namespace UnityEngine
             s_Phase = Phase.Outside;
             Time.Reset();
             Input.s_Tap = Input.s_PendingTap = null;
-            PointerOverUI = false;
+            PointerOverUI = Offline = false;
             PlayerPrefs.Reset();
             Log.Clear();
             OpenedUrls.Clear();

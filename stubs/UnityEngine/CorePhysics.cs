@@ -18,20 +18,35 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        // World axis-aligned box around the local box's 8 corners.
+        // World axis-aligned box around the shape's local points.
         public Bounds bounds
         {
             get
             {
-                Bounds local = LocalBounds ?? new Bounds();
                 Matrix4x4 m = transform.localToWorldMatrix;
-                Vector3 min = local.min, max = local.max;
-                Bounds world = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
-                for (int i = 1; i < 8; i++)
+                Vector3[] points = LocalPoints;
+                Bounds world = new Bounds(m.MultiplyPoint3x4(points[0]), Vector3.zero);
+                for (int i = 1; i < points.Length; i++)
                 {
-                    world.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
+                    world.Encapsulate(m.MultiplyPoint3x4(points[i]));
                 }
                 return world;
+            }
+        }
+
+        // The local box's 8 corners.
+        internal virtual Vector3[] LocalPoints
+        {
+            get
+            {
+                Bounds local = LocalBounds ?? new Bounds();
+                Vector3 min = local.min, max = local.max;
+                Vector3[] corners = new Vector3[8];
+                for (int i = 0; i < 8; i++)
+                {
+                    corners[i] = new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z);
+                }
+                return corners;
             }
         }
 
@@ -62,7 +77,10 @@ namespace UnityEngine
             }
         }
 
-        internal override Bounds? LocalBounds => sharedMesh == null ? null : sharedMesh.bounds;
+        internal override Bounds? LocalBounds => sharedMesh == null || sharedMesh.vertexCount == 0 ? null : sharedMesh.bounds;
+
+        // Unity cooks the collider from the mesh's vertices, not from its bounds (a script may set those).
+        internal override Vector3[] LocalPoints => LocalBounds.HasValue ? sharedMesh.vertices : base.LocalPoints;
     }
 
     public static class Physics

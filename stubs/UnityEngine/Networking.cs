@@ -33,7 +33,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             string file = LocalFile(url);
-            if (file != null && File.Exists(file))
+            if (!Engine.Offline && file != null && File.Exists(file))
             {
                 downloadHandler.data = File.ReadAllBytes(file);
             }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's audio, particles and Handheld (Unity is not here): plain, silent and invisible.
+// Stand-in for UnityEngine's audio, particles and Handheld (Unity is not here): plain and invisible; a source logs what it plays.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -12,8 +12,8 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool loop { get; set; }
 
-        public void Play() { }
-        public void PlayOneShot(AudioClip _clip) { }
+        public void Play() { Debug.Log("[Audio] " + name + " plays " + clip?.name + (mute ? " (muted)" : "")); }
+        public void PlayOneShot(AudioClip _clip) { Debug.Log("[Audio] " + name + " plays " + _clip.name); }
     }
 
     public class ParticleSystem : Component

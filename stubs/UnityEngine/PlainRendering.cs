@@ -295,6 +295,9 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static void Label(Rect _position, string _text, GUIStyle _style) { }
+        /// <summary>Stand-in only: the text of the last label drawn (the host's show reads it).</summary>
+        public static string lastLabel;
+
+        public static void Label(Rect _position, string _text, GUIStyle _style) { lastLabel = _text; }
     }
 }

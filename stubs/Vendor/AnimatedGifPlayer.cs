@@ -1,4 +1,4 @@
-// Stand-in for OldMoatGames' AnimatedGifPlayer vendor component: holds the gif it was asked to play, draws nothing.
+// Stand-in for OldMoatGames' AnimatedGifPlayer vendor component: holds and logs the gif it was asked to play, draws nothing.
 using UnityEngine;
 
 namespace OldMoatGames
@@ -10,6 +10,7 @@ namespace OldMoatGames
         public void LoadAndPlayGif(string _fileName)
         {
             FileName = _fileName;
+            Debug.Log("[AnimatedGifPlayer] Playing " + _fileName);
         }
     }
 }

@@ -196,6 +196,7 @@ public class Arrow : MonoBehaviour {
 		endPos = endPosition;
 		isLerping = true;
 		firstHit = true;
+		lastCollider = null;
 		invincibleArrow = GameManager.Instance.playerManager.isInvincible;
 		if (DesignData.Instance.Settings.stopAnimOnShoot) {
 			circleRef.StopAnim ();

@@ -29,7 +29,7 @@ public class LevelLoaderPreview : MonoBehaviour
 		int currentRow = 0;
 		foreach (int id in layersToPreview)
 		{
-			if (levelLoader.Layers.Count >= id && levelLoader.Layers[id - 1] != null)
+			if (levelLoader.Layers.Count > id && levelLoader.Layers[id] != null)
 			{
 				CreateLayer(id, new Vector3(currentLevel * rowWidth, -currentRow * rowHeight, 0));
 			}
@@ -140,6 +140,7 @@ public class LevelLoaderPreview : MonoBehaviour
 	public void LoadLevel (LevelData _leveldata, World _worldPosition = World.GoingDown, float _fromXPosition = 0f)
 	{
 		levelLoader.layerCount = 0;
+		levelLoader.currentLevel = _leveldata;
 		levelLoader.lastPosition = Vector2.zero;
 
 		List<int> layers = _leveldata.layers;
@@ -147,9 +148,9 @@ public class LevelLoaderPreview : MonoBehaviour
 		levelLoader.SetDirection(_worldPosition);
 		for (int i = 0; i < layers.Count; i++)
 		{
-			if (levelLoader.Layers.Count > layers[i]-1)
+			if (levelLoader.Layers.Count > layers[i])
 			{
-				levelLoader.CreateLayer(layers[i]-1, _fromXPosition);
+				levelLoader.CreateLayer(layers[i], _fromXPosition);
 				levelLoader.layerCount++;
 			}
 		}
@@ -157,7 +158,7 @@ public class LevelLoaderPreview : MonoBehaviour
 	
 	public void CreateLayer(int _id, Vector3 _position)
 	{
-		LayerPrefab layer = Instantiate(levelLoader.Layers[_id-1]);
+		LayerPrefab layer = Instantiate(levelLoader.Layers[_id]);
 		layer.transform.position = new Vector3(_position.x, _position.y - layer.LayerSize / 2f, _position.z);
 	}
 }

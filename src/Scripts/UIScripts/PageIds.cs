@@ -53,5 +53,5 @@ public enum UIPage
 {
     MainMenu = 1,   // the in-game page: LoadPureEndless has just started the run
     GameLose = 6,
-    StageFinish = 7
+    StageFinish = 15   // the main mode's level complete page (LEVEL N COMPLETE, the next level saved)
 }

@@ -56,8 +56,9 @@ public class Achievement
     {
         EndTraking();
 
+        //queued before the unlock: the unlock can complete another achievement, whose popup comes after this one
+        GameManager.Instance.achManager.AddUnlockedAchievement(this);
         GameManager.Instance.skinManager.UnlockCharacter(data.unlockCharacterId);
         GameManager.Instance.userData.savedData.HasUnplayedSkin = true;
-        GameManager.Instance.achManager.AddUnlockedAchievement(this);
     }
 }

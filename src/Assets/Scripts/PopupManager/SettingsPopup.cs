@@ -101,7 +101,7 @@ public class SettingsPopup : MenuPopup
 
     public void OnRestoreButton()
     {
-       
+        GameManager.Instance.projectSDK.RestorePurchases();
     }
 
     public void OnCloseButton()

@@ -175,6 +175,12 @@ public class WinAPrizePage : AbstractMenuPage
         currentBatch = GameManager.Instance.userData.savedData.CharacterBatch;
         CharactersUnlocked = GameManager.Instance.userData.savedData.characters;
         GetBatch();
+        if (currentBatchList.Count == 0)
+        {
+            GameManager.Instance.userData.savedData.HasUnplayedSkin = false;
+            OnContinueWithCurrentSkin();
+            return;
+        }
         int ind = Random.Range(0, currentBatchList.Count);
         currentIndex = currentBatchList[ind];
         GameManager.Instance.skinManager.BuyCharacter(currentIndex);

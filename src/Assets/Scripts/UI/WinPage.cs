@@ -49,6 +49,8 @@ public class WinPage : AbstractMenuPage
         GameManager.Instance.projectSDK.HideBanner();
         base.Show();
         SetupInformation();
+        InitLabels();
+        SetUpLabels();
 
         GameManager.Instance.achManager.GetUnlockedAchievements(null);
     }

@@ -82,6 +82,7 @@ public class GOFreeStarsLabel : GameOverLabel
     }
     private void TryNetwork()
     {
+        GameManager.Instance.adsController.DisplayRewarded(OnVideoEnd);
     }
 
     public override void Activate()

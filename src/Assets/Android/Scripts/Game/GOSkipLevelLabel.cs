@@ -63,6 +63,7 @@ public class GOSkipLevelLabel : GameOverLabel
 
     private void TryNetwork()
     {
+        GameManager.Instance.adsController.DisplayRewarded(OnVideoCompleted);
     }
 
     private void OnVideoCompleted(bool _success)

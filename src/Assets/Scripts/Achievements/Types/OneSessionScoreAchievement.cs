@@ -38,7 +38,7 @@ public class OneSessionScoreAchievement : Achievement {
 			// es el main endless
 			if (playerLevel.playerType == DesignData.Instance.Settings.mainEndlessPlayerType) {
 
-				currentTarget = GameManager.Instance.userData.currentSession.currentScore;
+				currentTarget = GameManager.Instance.userData.currentSession.currentEndlessScore;
 
 				if (currentTarget >= data.achievementTarget) {
 					OnComplete ();

@@ -39,8 +39,8 @@ public class SpriteFillAnimation : MonoBehaviour
 
         animationInProgress = true;
 
-        onCompleteProgress += _onCompleteProgress;
-        onAnimationFinish += _onAnimationFinish;
+        onCompleteProgress = _onCompleteProgress;
+        onAnimationFinish = _onAnimationFinish;
     }
 
     void Update()

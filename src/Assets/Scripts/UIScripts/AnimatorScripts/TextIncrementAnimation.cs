@@ -38,7 +38,7 @@ public class TextIncrementAnimation : MonoBehaviour
 
         animationInProgress = true;
 
-        onCompleteProgress += _onCompleteProgress;
+        onCompleteProgress = _onCompleteProgress;
     }
 
     void Update()

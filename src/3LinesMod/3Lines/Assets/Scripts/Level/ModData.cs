@@ -165,6 +165,12 @@ public class ModData : MonoBehaviour
 		}
 	}
 
+	public void OnLevelsButton ()
+	{
+		GameManager.Instance.userData.currentSession.currentPageLevel = new LevelParameters (levels.ConvertAll (_l => _l.level).ToArray (), extremeLevels.ConvertAll (_l => _l.level).ToArray (), GameManager.Instance.userData.savedData.GetOrCreateModInfo (playerType, world), playerType, world, lava);
+		UIManager.Instance.ChangePage (4);
+	}
+
 	public void OnPlayNormalMode ()
 	{
 		GameManager.Instance.ChangeModeCohort (modeCohort);
