@@ -23,53 +23,66 @@ public static class Prefabs
         new[] { "SidePerfect", "SidePerfect", "obstacle", "WeakPoint", "WeakPoint", "WeakPoint" },
         new[] { "obstacle", "obstacle", "obstacle", "WeakPoint", "WeakPoint", "WeakPoint" },
         new[] { "Finish" },
+        new[] { "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint", "WeakPoint" },
     };
+
+    /// <summary>The circles of each layer, one above the other (the last layer: two safe circles).</summary>
+    private static readonly int[] layerCircles = { 1, 1, 1, 1, 1, 1, 2 };
 
     public static IEnumerable<LayerPrefab> Layers()
     {
         for (int _id = 0; _id < layerSegments.Length; _id++)
-            yield return Layer("Layer" + _id, layerSegments[_id]);
+            yield return Layer("Layer" + _id, layerSegments[_id], layerCircles[_id]);
     }
 
     /// <summary>
-    /// LayerPrefab + LayerController; child 0 a PillarCircle whose child 0 is the ring: its Animation (the circle's
-    /// rotation clip) turns it while it plays, and its children are the segments. Segment 0 faces the arrow when the
-    /// clip starts; the ring turns one segment a second, so segment k faces it k seconds later.
+    /// LayerPrefab + LayerController; its children the circles, the first on top: each a PillarCircle whose child 0
+    /// is the ring: its Animation (the circle's rotation clip) turns it while it plays, and its children are the
+    /// segments. Segment 0 faces the arrow when the clip starts; the ring turns one segment a second, so segment k
+    /// faces it k seconds later.
     /// </summary>
-    public static LayerPrefab Layer(string _name, string[] _segments)
+    public static LayerPrefab Layer(string _name, string[] _segments, int _circles)
     {
         GameObject _root = new GameObject(_name);
         _root.tag = "layer";
-        GameObject _pillar = new GameObject("PillarCircle");
-        _pillar.transform.SetParent(_root.transform, false);
-        if (_segments.All(_s => _s == "Finish"))
-            _pillar.tag = "Finish";
-        _pillar.AddComponent<Rigidbody>().isKinematic = true;
-        PillarCircle _circle = _pillar.AddComponent<PillarCircle>();
-        Transform _ring = _circle.circleAnim.transform;
-        _ring.name = "Ring";
-        _ring.localPosition = new Vector3(0f, -0.5f, 0f);
-        _circle.circleAnim.clip = new AnimationClip { name = "CircleRotation", length = float.PositiveInfinity };
-        float _angle = 360f / _segments.Length;
-        _ring.gameObject.AddComponent<RingRotation>().degreesPerSecond = _angle;
-        for (int _i = 0; _i < _segments.Length; _i++)
-        {
-            GameObject _segment = new GameObject(_segments[_i] + _i);
-            _segment.transform.SetParent(_ring, false);
-            _segment.transform.localRotation = Quaternion.Euler(0f, 90f + _angle / 2f + _i * _angle, 0f);
-            _segment.tag = _segments[_i];
-            Donut _donut = _segment.AddComponent<Donut>();
-            _donut.Angle = _angle;
-            _donut.Radius = 3f;
-            _donut.InnerRadius = 2f;
-            _donut.RadiusSegments = 8;
-            _segment.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = _segments[_i] };
-        }
         LayerPrefab _layer = _root.AddComponent<LayerPrefab>();
-        _layer.LayerSize = 1f;
+        _layer.LayerSize = _circles;
         LayerController _controller = _root.AddComponent<LayerController>();
-        _controller.layerCircles.Add(_circle);
         Set(_controller, "lvlFinishInstantiator", _root.AddComponent<LevelFinishInstantiator>());
+        for (int _c = 0; _c < _circles; _c++)
+        {
+            GameObject _pillar = new GameObject("PillarCircle");
+            _pillar.transform.SetParent(_root.transform, false);
+            _pillar.transform.localPosition = new Vector3(0f, (_circles - 1) / 2f - _c, 0f);
+            if (_segments.All(_s => _s == "Finish"))
+                _pillar.tag = "Finish";
+            _pillar.AddComponent<Rigidbody>().isKinematic = true;
+            PillarCircle _circle = _pillar.AddComponent<PillarCircle>();
+            _controller.layerCircles.Add(_circle);
+            // the ring is the circle's circleAnim (the scene's blank child carrying an Animation), its segments'
+            // height (0..1) centred on the circle, where the arrow flies
+            Transform _ring = _circle.circleAnim.transform;
+            _ring.name = "Ring";
+            _ring.localPosition = new Vector3(0f, -0.5f, 0f);
+            _circle.circleAnim.clip = new AnimationClip { name = "CircleRotation", length = float.PositiveInfinity };
+            float _angle = 360f / _segments.Length;
+            _ring.gameObject.AddComponent<RingRotation>().degreesPerSecond = _angle;
+            for (int _i = 0; _i < _segments.Length; _i++)
+            {
+                GameObject _segment = new GameObject(_segments[_i] + _i);
+                _segment.transform.SetParent(_ring, false);
+                // a Donut of that angle spans from (90 - angle) to 90 degrees around y from +z: segment 0 is turned
+                // to be centred on -z, where the arrow stands
+                _segment.transform.localRotation = Quaternion.Euler(0f, 90f + _angle / 2f + _i * _angle, 0f);
+                _segment.tag = _segments[_i];
+                Donut _donut = _segment.AddComponent<Donut>();
+                _donut.Angle = _angle;
+                _donut.Radius = 3f;
+                _donut.InnerRadius = 2f;
+                _donut.RadiusSegments = 8;
+                _segment.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = _segments[_i] };
+            }
+        }
         Engine.MarkPrefab(_root);
         return _layer;
     }

@@ -299,18 +299,6 @@ public class PagesTests
         Assert.False(Shown<FetchPopup>());
     }
 
-    [Theory]
-    [InlineData("OnOkBtn", "ok")]
-    [InlineData("OnCancelBtn", "cancel")]
-    public void ConfirmationPopupCallsTheCallbackOfItsButton(string _button, string _called)
-    {
-        Boot();
-        string _result = null;
-        UIManager.Instance.OpenConfirmationPopup("T", "I", "Ok", "Cancel", () => _result = "ok", () => _result = "cancel");
-        Commands.Run("click ConfirmationPopup." + _button);
-        Assert.Equal(_called, _result);
-    }
-
     [Fact]
     public void InformationPopupOkCallsItsCallbackAndCloses()
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Playing a level through the host's scene. A circle's segment 0 faces the arrow as the circle gets it, segment k
-/// k seconds later; L1 = layers 0,0,1,5 (safe, safe, one obstacle at segment 0, finish).
+/// k seconds later; L1 = layers 0,6,1,5 (a safe ring, two safe circles, one obstacle at segment 0, the finish).
 /// </summary>
 public class PlayTests
 {
@@ -19,14 +19,14 @@ public class PlayTests
 
     private static CurrentSession Session => GameManager.Instance.userData.currentSession;
 
-    /// <summary>Boots (no coins) and plays L1's two safe rings; the obstacle circle has just got its arrow.</summary>
+    /// <summary>Boots (no coins) and plays L1's safe circles; the obstacle circle has just got its arrow.</summary>
     private static void PlayToTheObstacle()
     {
         Scene.Load(null);
         Engine.Frame();
         DesignData.Instance.Settings.generateCoins = false;
         GameManager.Instance.LoadDefault();
-        Run("tap", "tap", "wait 0.3", "tap", "wait 0.3");
+        Run("tap", "tap", "wait 0.3", "tap", "wait 0.3", "tap", "wait 0.3");
     }
 
     [Fact]
@@ -40,10 +40,10 @@ public class PlayTests
             Engine.Frame();
             Assert.Contains("page: 1 InGamePage", Run("tap"));
 
-            string _screen = Run("tap", "wait 0.3", "tap", "wait 1.2");
-            Assert.Equal(2, Session.currentProgression);
-            Assert.Contains("InGamePage/normalCurrentScore: 2", _screen);
-            Assert.Contains("InGamePage/progressBarImage: fill 0.50", _screen);
+            string _screen = Run("tap", "wait 0.3", "tap", "wait 0.3", "tap", "wait 1.2");
+            Assert.Equal(3, Session.currentProgression);
+            Assert.Contains("InGamePage/normalCurrentScore: 3", _screen);
+            Assert.Contains("InGamePage/progressBarImage: fill 0.60", _screen);
             Assert.Contains("WeakPoint1 faces the arrow, donut counter 1", _screen);
 
             _screen = Run("tap", "wait 0.3", "tap", "wait 2");
@@ -72,9 +72,9 @@ public class PlayTests
 
         _screen = Run("wait 0.5");
         Assert.Contains("page: 6 GameOverPage", _screen);
-        Assert.Contains("GameOverPage/progressValueText: 50% COMPLETED!", _screen);
-        Assert.Contains("GameOverPage/newRecordText: NEW RECORD 2", _screen);
-        Assert.Equal(2, GameManager.Instance.userData.savedData.GetMainModeInfo().CurrentBestScore);
+        Assert.Contains("GameOverPage/progressValueText: 60% COMPLETED!", _screen);
+        Assert.Contains("GameOverPage/newRecordText: NEW RECORD 3", _screen);
+        Assert.Equal(3, GameManager.Instance.userData.savedData.GetMainModeInfo().CurrentBestScore);
     }
 
     [Fact]
@@ -89,19 +89,19 @@ public class PlayTests
 
         Assert.Contains("page: 1 InGamePage", Run("tap"));
         Run("wait 0.8", "tap", "wait 0.3");
-        Assert.Equal(3, Session.currentProgression);
+        Assert.Equal(4, Session.currentProgression);
     }
 
     [Fact]
-    public void ACoinAddsToTheSoftCurrencyAndTheLightningStartsTheFever()
+    public void TheLightningStartsTheFeverAndACoinAddsToTheSoftCurrency()
     {
         Scene.Load(null);
         Engine.Frame();
         DesignData.Instance.Settings.floatLightningFreq = 2;
         DesignData.Instance.Settings.coinMinLayerFreq = DesignData.Instance.Settings.coinMaxLayerFreq = 2;
-        GameManager.Instance.LoadDefault();
+        GameManager.Instance.levelLoader.LoadLevel(new LevelData("T", new List<int> { 0, 1, 1, 5 }), World.GoingDown);
 
-        string _screen = Run("tap", "tap", "wait 0.3", "tap", "wait 0.3");
+        string _screen = Run("tap", "tap", "wait 0.3", "wait 0.8", "tap", "wait 0.3");
         Assert.True(GameManager.Instance.playerManager.isInvincible);
         Assert.Contains("InGamePage/typeOneFireLinearProgress/cooldownText:", _screen);
 
@@ -140,6 +140,7 @@ public class PlayTests
     [InlineData(4, 2, "dead")]
     [InlineData(4, 3, "next")]
     [InlineData(5, 0, "finish")]
+    [InlineData(6, 0, "next")]
     public void TheSegmentFacingTheArrowDecidesTheShot(int _layer, int _segment, string _result)
     {
         Scene.Load(null);
