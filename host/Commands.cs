@@ -28,7 +28,7 @@ public static class Commands
                 Press(() => Set(_parts[1], _parts[2]));
                 break;
             case "show":
-                return Report() + SceneTools.Report() + SceneProgress.Report();
+                return Report() + SceneTools.Report() + SceneProgress.Report() + SceneVariants.Report();
             default:
                 Debug.LogError("[Host] Unknown command: " + _line);
                 break;

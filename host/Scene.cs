@@ -50,6 +50,7 @@ public static class Scene
         new GameObject("Background").AddComponent<SpriteRenderer>().transform.SetParent(Add<MovingBg>("MovingBg", _environment.transform).transform);
         LevelLoader _loader = Add<LevelLoader>("LevelLoader");
         _loader.Layers.AddRange(Prefabs.Layers());
+        SceneVariants.Layers(_loader);
         SceneTools.Add(_loader);
 
         UIManager _ui = Add<UIManager>("UI");
@@ -68,6 +69,7 @@ public static class Scene
 
         Prefabs.Settings(_design);
         Prefabs.InGame((InGamePage)_ui.menuPages[(int)MenuPages.InGamePage]);
+        SceneVariants.Build((InGamePage)_ui.menuPages[(int)MenuPages.InGamePage], _design);
         SceneUI.Build(_ui);
         SceneProgress.Load(_ui);
         for (int _i = 0; _i < created.Count; _i++)

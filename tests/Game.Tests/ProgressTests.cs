@@ -54,7 +54,7 @@ public class ProgressTests : IDisposable
         Assert.Contains(_name + "2/uiLockedGO: LOCKED", _screen);
 
         Assert.Contains("page: 1 InGamePage", Commands.Run("click " + _item + ".OnPlay"));
-        Assert.Equal(_level, GameManager.Instance.levelController.currentLevel.level);
+        Assert.Equal(_level, GameManager.Instance.levelLoader.currentLevel.name);
         ActionsController.Instance.SendOnFinishLevel();
 
         Boot(prefs);

@@ -279,9 +279,9 @@ public class LevelController : MonoBehaviour
             },
             null);
 
+        currentLevel = mainEndlessLevel;
         GameManager.Instance.levelLoader.LoadLevel(_lvls, DesignData.Instance.Settings.mainEndlessWorld, currentStageIndex, _lvls.Count);
         mainEndlessLevel.finishTarget = GameManager.Instance.levelLoader.layersCount;
-        currentLevel = mainEndlessLevel;
     }
 
     void ChangeStage()

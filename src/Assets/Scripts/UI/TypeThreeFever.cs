@@ -98,6 +98,8 @@ public class TypeThreeFever : UIOnFire
 
     void OnTap()
     {
+        if (currentIndex < 0)
+            return;
         UpdateInvincible();
         currentIndex--;
     }

@@ -1178,7 +1178,7 @@ public class LevelLoader : MonoBehaviour
         int requirement = DesignData.Instance.Settings.typeFourFeverPosRot.Count;
         int i = 0;
 
-        while(i < requirement)
+        while(i < requirement && index < instantiatedObjects.Count)
         {
             LayerController layerController = instantiatedObjects.Count > 0 ? instantiatedObjects[index].GetComponent<LayerController>() : null;
 

@@ -103,6 +103,7 @@ public class LevelSelectorBase : MonoBehaviour
 
     public virtual void OnLevelFinish()
     {
+        UIManager.Instance.ChangePage((int)MenuPages.WinPage);
         done = true;
 		anim["UnlockedLevelAnimation"].time = 0;
 		anim["UnlockedLevelAnimation"].speed = 0;	

@@ -18,6 +18,8 @@ public class LevelSelectorExtreme : LevelSelectorBase
 	        LevelInfo info = new LevelInfo(GameSettings.MAIN_MODLEVEL_SAVE_NAME,this.world,this.playerMechanic,playedLevelName,false,true,false,id,null,new LavaSettings(false),0,-1,-1,OnLevelFinish,OnLevelLose, OnContinue,OnUnlockAction);
 
 	        ActionsController.Instance.SendOnStartGame(info, false);						
+	        GameManager.Instance.levelLoader.LoadLevel(info.level, info.world);
+	        info.finishTarget = GameManager.Instance.levelLoader.layersCount;
 	        UIManager.Instance.ChangePage((int)PageId.GAME);
 	}    
 

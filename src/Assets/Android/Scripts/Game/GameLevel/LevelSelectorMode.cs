@@ -47,6 +47,8 @@ public class LevelSelectorMode : LevelSelectorBase
         LevelInfo levelInfo = new LevelInfo(info.modName,world,playerMechanic,GetLevel(),false,isExtreme,true,id,null, lava,0,-1,-1,OnLevelFinish,OnLevelLose,OnContinue,OnUnlockAction);      
         
         ActionsController.Instance.SendOnStartGame(levelInfo, false);
+        GameManager.Instance.levelLoader.LoadLevel(levelInfo.level, levelInfo.world);
+        levelInfo.finishTarget = GameManager.Instance.levelLoader.layersCount;
                     UIManager.Instance.ChangePage((int)PageId.GAME);
     }
 

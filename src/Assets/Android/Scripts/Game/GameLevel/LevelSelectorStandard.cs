@@ -19,6 +19,8 @@ public class LevelSelectorStandard : LevelSelectorBase
 		LevelInfo info = new LevelInfo (GameSettings.MAIN_MODLEVEL_SAVE_NAME,this.world,this.playerMechanic,playedLevelName,false,false,false,id,null, lava,0,-1,-1,OnLevelFinish,OnLevelLose,OnContinue,OnUnlockAction);       
 
         ActionsController.Instance.SendOnStartGame(info, false);						
+        GameManager.Instance.levelLoader.LoadLevel(info.level, info.world);
+        info.finishTarget = GameManager.Instance.levelLoader.layersCount;
         UIManager.Instance.ChangePage((int)PageId.GAME);
 	}    
 
