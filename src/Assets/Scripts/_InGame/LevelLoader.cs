@@ -73,7 +73,7 @@ public class LevelLoader : MonoBehaviour
     public Vector3 spacingBetweenLayer = new Vector3(0, 0, 0);
 
     [HideInInspector]
-    public float levelSize;
+    public float levelSize { get { return LevelSize; } }
     public int layersCount;
     public int CrustsCount
     {
