@@ -98,10 +98,10 @@ public class GameManager : MonoBehaviour
         levelController.Init();
         adsController.Init();
         achManager.Init();
-        audioManager.InitAudioManager();
 
-        //the main page loads the default level (LoadDefault) when it shows
+        //the main page loads the default level (LoadDefault) when it shows; the loading screen over it starts the audio
         UIManager.Instance.ChangePage(0);
+        UIManager.Instance.loadingPopup.Open();
     }
 
     private void ApplyCohort(string _cohortName)
