@@ -56,6 +56,7 @@ public class ProgressTests : IDisposable
         Assert.Contains("page: 1 InGamePage", Commands.Run("click " + _item + ".OnPlay"));
         Assert.Equal(_level, GameManager.Instance.levelLoader.currentLevel.name);
         ActionsController.Instance.SendOnFinishLevel();
+        Assert.Contains("page: 7 WinPage", Commands.Report());
 
         Boot(prefs);
         _screen = Commands.Run("click MainPage.OnLevelSelectorPage");
