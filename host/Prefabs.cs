@@ -142,12 +142,12 @@ public static class Prefabs
         return _component;
     }
 
-    private static GameObject Disk(string _name)
+    public static GameObject Disk(string _name, float _radius = 2f, float _innerRadius = 0.1f)
     {
         GameObject _disk = new GameObject(_name);
         Donut _donut = _disk.AddComponent<Donut>();
-        _donut.Radius = 2f;
-        _donut.InnerRadius = 0.1f;
+        _donut.Radius = _radius;
+        _donut.InnerRadius = _innerRadius;
         _donut.Angle = 360f;
         _disk.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = _name };
         Engine.MarkPrefab(_disk);

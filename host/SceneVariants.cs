@@ -62,15 +62,9 @@ public static class SceneVariants
     /// <summary>A prefab of a Donut as wide as the layers' rings, carrying T.</summary>
     private static GameObject Covered<T>(string _name) where T : Component
     {
-        GameObject _go = new GameObject(_name);
-        Donut _donut = _go.AddComponent<Donut>();
-        _donut.Radius = 3.2f;
-        _donut.InnerRadius = 2.9f;
-        _donut.Angle = 360f;
-        _go.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = _name };
+        GameObject _go = Prefabs.Disk(_name, 3.2f, 2.9f);
         if (typeof(T) != typeof(Transform))
             _go.AddComponent<T>();
-        Engine.MarkPrefab(_go);
         return _go;
     }
 
