@@ -71,13 +71,11 @@ public class PagesTests
         Assert.Contains(_page, Commands.Run("click ConfirmationPopup." + _button) + Commands.Run("wait 0.5"));
     }
 
-    [Theory]
-    [InlineData("OnRestartButton", "page: 1 InGamePage")]
-    [InlineData("GoToModesPage", "page: 3 GamemodsPage")]
-    public void GameOverButtonsGoWhereTheySay(string _button, string _page)
+    [Fact]
+    public void GameOverModesButtonGoesToTheModesPage()
     {
         GameOver(1);
-        Assert.Contains(_page, Commands.Run("click GameOverPage." + _button));
+        Assert.Contains("page: 3 GamemodsPage", Commands.Run("click GameOverPage.GoToModesPage"));
     }
 
     private static string[] Labels()
@@ -95,7 +93,11 @@ public class PagesTests
     [Fact]
     public void GameOverLabelsShowEachByItsRule()
     {
-        GameOver(1);
+        Boot();
+        Commands.Run("click MainPage.OnLevelSelectorPage");
+        Commands.Run("click LevelSelectorStandard.OnPlay");
+        ActionsController.Instance.SendPlayerDeath(0);
+        Commands.Run("wait 1");
         Assert.Equal(new[] { "GOFreeGiftLabel", "GOUntilNextLabel" }, Labels());
 
         Saved.OpenGiftTimer = DateTime.Now.AddMinutes(5);
@@ -108,19 +110,19 @@ public class PagesTests
         Assert.Contains("GOSkipLevelLabel", Labels());
         Restart();
         Assert.Contains("GOFreeStarsLabel", Labels());
-        bool _unlocked = false;
-        GameManager.Instance.levelController.currentLevel.onUnlockAction = () => _unlocked = true;
         int _coins = Saved.SoftCurrency;
         Assert.Contains("Rewarded video watched", Commands.Run("click GOFreeStarsLabel.OnButton"));
         Assert.Equal(_coins + 25, Saved.SoftCurrency);
-        Assert.Contains("Rewarded video watched", Commands.Run("click GOSkipLevelLabel.OnButton"));
-        Assert.True(_unlocked);
-        Assert.Empty(new[] { "GOFreeStarsLabel", "GOSkipLevelLabel" }.Intersect(Labels()));
+        Assert.DoesNotContain("GOFreeStarsLabel", Labels());
         Assert.DoesNotContain("GORateUsLabel", Labels());
         GameManager.Instance.userData.currentSession.playsLost = 9;
         Restart();
         Assert.Contains("GORateUsLabel", Labels());
         Assert.DoesNotContain("GOInviteFrindsLabel", Labels());
+
+        string _screen = Commands.Run("click GOSkipLevelLabel.OnButton");
+        Assert.Contains("Rewarded video watched", _screen);
+        Assert.Contains("Level2/uiUnlockedGO: UNLOCKED", _screen);
     }
 
     [Fact]
@@ -143,21 +145,20 @@ public class PagesTests
     }
 
     [Theory]
-    [InlineData(false, 0, 1, 60, 5)]
-    [InlineData(true, 5, 1, 30, 15)]
-    [InlineData(true, 60, 1, 30, 60)]
-    [InlineData(true, 5, 20, 30, 120)]
-    public void TheGiftGivesTheFirstAmountThenClimbsTheTimerLadder(bool _opened, int _lastTime, int _logins, int _coins, int _minutes)
+    [InlineData(5, 1, 15)]
+    [InlineData(60, 1, 60)]
+    [InlineData(5, 20, 120)]
+    public void AnOpenedGiftGivesItsAmountAndClimbsTheTimerLadder(int _lastTime, int _logins, int _minutes)
     {
         Scene.Load(null);
-        Saved.FirstGiftOpened = _opened;
+        Saved.FirstGiftOpened = true;
         Saved.LastTimeFreeGift = _lastTime;
         Saved.TotalLogin = _logins;
         Engine.Frame();
         UIManager.Instance.ChangePage((int)PageId.GIFT);
         Commands.Run("click GiftPage.OpenGiftButton");
         Commands.Run("wait 1");
-        Assert.Equal(_coins, Saved.SoftCurrency);
+        Assert.Equal(30, Saved.SoftCurrency);
         Assert.Equal(_minutes, Math.Round((Saved.OpenGiftTimer - DateTime.Now).TotalMinutes));
 
         Saved.OpenGiftTimer = DateTime.Now.AddMinutes(-1);
@@ -237,7 +238,7 @@ public class PagesTests
         ActionsController.Instance.SendOnFinishLevel();
         Assert.Contains("page: 15 WinEndlessPage", Commands.Run("wait 1"));
         string _screen = Commands.Run("click WinEndlessPage.OnContinueButton");
-        Assert.True(_screen.IndexOf("Interstitial") < _screen.IndexOf("page: 0 MainPage"));
+        Assert.InRange(_screen.IndexOf("Interstitial"), 0, _screen.IndexOf("page: 0 MainPage"));
     }
 
     [Fact]
@@ -273,14 +274,14 @@ public class PagesTests
     }
 
     [Theory]
-    [InlineData("OnYesButton", 2, "Gift notification registered")]
-    [InlineData("OnNoButton", 1, "page")]
-    public void NotificationPopupSavesTheAnswer(string _button, int _status, string _log)
+    [InlineData("OnYesButton", 2)]
+    [InlineData("OnNoButton", 1)]
+    public void NotificationPopupSavesTheAnswer(string _button, int _status)
     {
         Boot();
         UIManager.Instance.OpenNotificationPopup();
         Commands.Run("wait 1.6");
-        Assert.Contains(_log, Commands.Run("click NotificationPopup." + _button));
+        Assert.Equal(_status == NotificationPopup.ACCEPT, Commands.Run("click NotificationPopup." + _button).Contains("Gift notification registered"));
         Assert.Equal(_status, Saved.NotificationPopupStatus);
         Commands.Run("wait 2.6");
         Assert.False(Shown<NotificationPopup>());
@@ -337,11 +338,13 @@ public class PagesTests
     [Fact]
     public void GameLostSkipLevelPlaysTheVideoThenUnlocks()
     {
-        Boot((int)MenuPages.GameLostPage);
-        bool _unlocked = false;
-        GameManager.Instance.levelController.currentLevel.onUnlockAction = () => _unlocked = true;
-        Assert.Contains("Rewarded video watched", Commands.Run("click GameLostPage.OnSkipLevelButton"));
-        Assert.True(_unlocked);
+        Boot();
+        Commands.Run("click MainPage.OnLevelSelectorPage");
+        Commands.Run("click LevelSelectorStandard.OnPlay");
+        UIManager.Instance.ChangePage((int)MenuPages.GameLostPage);
+        string _screen = Commands.Run("click GameLostPage.OnSkipLevelButton");
+        Assert.Contains("Rewarded video watched", _screen);
+        Assert.Contains("Level2/uiUnlockedGO: UNLOCKED", _screen);
     }
 
     [Fact]

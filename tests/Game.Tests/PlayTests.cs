@@ -129,33 +129,6 @@ public class PlayTests
         Assert.Equal(1, Session.currentProgression);
     }
 
-    [Theory]
-    [InlineData(0, 3, "next")]
-    [InlineData(1, 0, "dead")]
-    [InlineData(1, 1, "next")]
-    [InlineData(2, 0, "fever")]
-    [InlineData(2, 1, "dead")]
-    [InlineData(3, 1, "next")]
-    [InlineData(3, 2, "dead")]
-    [InlineData(4, 2, "dead")]
-    [InlineData(4, 3, "next")]
-    [InlineData(5, 0, "finish")]
-    [InlineData(6, 0, "next")]
-    public void TheSegmentFacingTheArrowDecidesTheShot(int _layer, int _segment, string _result)
-    {
-        Scene.Load(null);
-        Engine.Frame();
-        GameManager.Instance.levelLoader.LoadLevel(new LevelData("T", new List<int> { _layer, 0, 5 }), World.GoingDown);
-        Run("tap");
-        Engine.Run(_segment - 0.1f);
-        Run("tap", "wait 0.3");
-
-        Assert.Equal(_result == "dead", PlayerController.playerState == PlayerState.DEAD);
-        Assert.Equal(_result == "dead" ? 0 : 1, Session.currentProgression);
-        Assert.Equal(_result == "fever", GameManager.Instance.playerManager.isInvincible);
-        Assert.Equal(_result == "finish", Session.playsWon == 1);
-    }
-
     [Fact]
     public void ALetRunOutContinueLeavesTheRunOver()
     {

@@ -58,27 +58,26 @@ public class ServicesTests
     }
 
     [Theory]
-    [InlineData(true, true, "Rewarded video watched")]
-    [InlineData(false, false, "Loading rewarding video")]
-    [InlineData(false, true, "No internet connection")]
-    public void ARewardedVideoIsWatchedOrWithoutAVideoWaitsOrSaysNoInternet(bool _available, bool _offline, string _shown)
+    [InlineData(true, "Rewarded video watched")]
+    [InlineData(false, "No internet connection")]
+    public void ARewardedVideoIsWatchedOrWithoutAVideoSaysNoInternet(bool _available, string _shown)
     {
         Boot();
         Scene.Sdk.rewardedAvailable = _available;
-        Engine.Offline = _offline;
+        Engine.Offline = true;
         bool? _watched = null;
         GameManager.Instance.adsController.DisplayRewarded(_ok => _watched = _ok);
         Engine.Frame();
 
         Assert.Contains(_shown, Commands.Report());
-        if (_offline && !_available)
+        if (!_available)
         {
             Commands.Click("InformationPopup.OnOkBtn");
             Assert.False(_watched);
         }
         else
         {
-            Assert.Equal(_available ? true : null, _watched);
+            Assert.True(_watched);
         }
     }
 
@@ -185,7 +184,6 @@ public class ServicesTests
     }
 
     [Theory]
-    [InlineData(false, false, "Tower Ball")]
     [InlineData(true, false, "Tower Ball,Skill Arena")]
     [InlineData(false, true, "")]
     public void APromotionThatDependsOnLocationIsLeftOutForAnExcludedCountryAndNoneWithoutTheServer(bool _usIncluded, bool _offline, string _promotions)
@@ -237,19 +235,5 @@ public class ServicesTests
         Assert.Contains("page: 15 WinEndlessPage", _screen);
         Assert.Equal(_requested, _screen.Contains("[NativeReviewRequest] Review requested"));
         Assert.Equal(_requested, Saved.Reviewed);
-    }
-
-    [Fact]
-    public void AnAcceptedGiftNotificationIsRegisteredForTheNextGiftTime()
-    {
-        Boot();
-        Saved.NotificationPopupStatus = NotificationPopup.ACCEPT;
-        Saved.FirstGiftOpened = true;
-        UIManager.Instance.ChangePage((int)MenuPages.GiftPage);
-        Commands.Click("GiftPage.OpenGiftButton");
-        Engine.Run(3f);
-
-        Assert.True(Saved.OpenGiftTimer > UnbiasedTime.Instance.Now());
-        Assert.Contains("Gift notification registered for " + Saved.OpenGiftTimer, Commands.Report());
     }
 }

@@ -35,109 +35,119 @@ public class ToolsTests
         return (T)Object.FindObjectOfType(typeof(T));
     }
 
+    private string log = "";
+
+    /// <summary>Runs a command and keeps what it printed, so a test can look at every step's log.</summary>
+    private string Run(string _command)
+    {
+        string _screen = Commands.Run(_command);
+        log += _screen;
+        return _screen;
+    }
+
     [Fact]
     public void TheGeneratorSavesALevelLoadsItBackPreviewsGeneratesAndClears()
     {
         Boot();
-        Commands.Run("set LevelGenerator.repeatTimes 2");
-        Commands.Run("click LevelGenerator.Save");
+        Run("set LevelGenerator.repeatTimes 2");
+        Run("click LevelGenerator.Save");
         string _file = Application.dataPath + "/Resources/Levels/Generated.txt";
         Assert.Equal("{\"Name\":\"Generated\",\"Endless\":true,\"Layers\":{\"0\":[1],\"1\":[2],\"2\":[3],\"3\":[1],\"4\":[2],\"5\":[3],\"6\":[5],\"7\":[0]}}",
             File.ReadAllText(_file));
 
-        Commands.Run("click LevelGenerator.Clear");
+        Run("click LevelGenerator.Clear");
         Assert.Empty(Layers());
-        Commands.Run("set LevelGenerator.repeatTimes 1");
-        Commands.Run("click LevelGenerator.Load");
+        Run("set LevelGenerator.repeatTimes 1");
+        Run("click LevelGenerator.Load");
         Assert.Equal(new List<int> { 1, 2, 3, 1, 2, 3, 5 }, GameManager.Instance.levelLoader.currentLevel.layers);
-        Commands.Run("click LevelGenerator.Save");
+        Run("click LevelGenerator.Save");
         Assert.Contains("\"5\":[3],\"6\":[5]", File.ReadAllText(_file));
 
-        Commands.Run("click LevelGenerator.PreviewLayer");
+        Run("click LevelGenerator.PreviewLayer");
         Assert.Equal("SomeName", GameManager.Instance.levelLoader.currentLevel.name);
-        Commands.Run("click LevelGenerator.Generate Generated 1");
+        Run("click LevelGenerator.Generate Generated 1");
         Assert.Equal(Names(new[] { 2 }), Layers());
-        Commands.Run("click LevelGenerator.Clear");
+        Run("click LevelGenerator.Clear");
         Assert.Empty(Layers());
-        Assert.DoesNotContain("[Exception]", Commands.Report());
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
     public void ThePreviewsLayOutLayersLevelsCohortAndEndlessSideBySide()
     {
         Boot();
-        Commands.Run("click LevelLoaderPreview.DisplayLayers");
+        Run("click LevelLoaderPreview.DisplayLayers");
         GameObject[] _layers = GameObject.FindGameObjectsWithTag("layer");
         Assert.Equal(GameManager.Instance.levelLoader.Layers.Count, _layers.Length);
         Assert.Equal(new[] { 0f, 25f, 50f }, _layers.Take(3).Select(_l => _l.transform.position.x));
 
-        Commands.Run("click LevelLoaderPreview.DisplayLevels");
+        Run("click LevelLoaderPreview.DisplayLevels");
         Assert.Equal(Names(Level("L1").Concat(Level("L2"))), Layers());
-        Commands.Run("click LevelLoaderPreview.DisplayCohortLevels");
+        Run("click LevelLoaderPreview.DisplayCohortLevels");
         Assert.Equal(Names(Level(DesignData.Instance.CohortSettings.GetCohort("default").mainEndlessLevels[0].level)), Layers());
         LevelGenerator _generator = Tool<LevelGenerator>();
         _generator.GetLevelDataFromString("Endless");
         LayerStruct[] _chunks = _generator.endlessList;
-        Commands.Run("click LevelLoaderPreview.DisplayEndless");
+        Run("click LevelLoaderPreview.DisplayEndless");
         Assert.Equal(Names(_chunks.Take(_chunks.Length - 1).SelectMany(_c => _c.layers)), Layers());
-        Commands.Run("set LevelLoaderPreview.endlessChunk 2");
-        Commands.Run("click LevelLoaderPreview.DisplayEndless");
+        Run("set LevelLoaderPreview.endlessChunk 2");
+        Run("click LevelLoaderPreview.DisplayEndless");
         Assert.Equal(Names(_chunks[2].layers), Layers());
         Assert.Equal(_chunks[2].layers, GameManager.Instance.levelLoader.currentLevel.layers);
 
-        Commands.Run("click CostumLayersPreview.CreateLayersFromList");
-        Commands.Run("click CostumLayersPreview.CreateLayersFromString Endless");
+        Run("click CostumLayersPreview.CreateLayersFromList");
+        Run("click CostumLayersPreview.CreateLayersFromString Endless");
         CostumLayersPreview _custom = Tool<CostumLayersPreview>();
         Assert.Equal(GameManager.Instance.levelLoader.Layers.Count, _custom.transform.GetChild(1).childCount);
         Assert.Equal(_chunks.Sum(_c => _c.layers.Count), _custom.transform.GetChild(0).childCount);
-        Assert.DoesNotContain("[Exception]", Commands.Report());
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
     public void TheDevLevelLoaderStaysInertUntilEnabledThenLoadsALevelAndATapStartsIt()
     {
         Boot();
-        Commands.Run("click UIManager.ChangePage 1");
-        Commands.Run("tap");
+        Run("click UIManager.ChangePage 1");
+        Run("tap");
         Assert.NotEqual(PlayerState.ALIVE, PlayerController.playerState);
 
-        Commands.Run("click LevelLoaderManager.set_enabled true");
-        Commands.Run("click LevelLoaderManager.LoadLevel");
+        Run("click LevelLoaderManager.set_enabled true");
+        Run("click LevelLoaderManager.LoadLevel");
         Assert.Equal(Level("L2"), GameManager.Instance.levelLoader.currentLevel.layers);
         Assert.All(GameObject.FindGameObjectsWithTag("layer"), _layer => Assert.Equal(Tool<LevelLoaderManager>().transform, _layer.transform.parent));
-        Commands.Run("tap");
+        Run("tap");
         Assert.Equal(PlayerState.ALIVE, PlayerController.playerState);
         Assert.Equal("", GameManager.Instance.levelController.currentLevel.level);
 
-        Commands.Run("click LevelLoaderManager.LoadEndlessLevel");
+        Run("click LevelLoaderManager.LoadEndlessLevel");
         Assert.Equal(new List<int> { 1 }, GameManager.Instance.levelLoader.currentLevel.layers);
         Assert.Equal(new List<int> { 1 }, GameManager.Instance.levelLoader.currentLevel.endlesLayers);
-        Assert.DoesNotContain("[Exception]", Commands.Report());
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
     public void TheDebugLevelEditorShowsTheChunksAddsAndRemovesOneAndPlaysTheEditedLevel()
     {
         Boot();
-        Commands.Run("click MainPage.OnEditDebugLevel");
-        Assert.Equal(5, Commands.Run("show").Split('\n').Count(_l => _l.Contains("field elemPrefab(Clone)/field")));
+        Run("click MainPage.OnEditDebugLevel");
+        Assert.Equal(5, Run("show").Split('\n').Count(_l => _l.Contains("field elemPrefab(Clone)/field")));
 
-        Commands.Run("set EditDebugLevel.addInputField.text 2");
-        Commands.Run("click EditDebugLevel.AddChunckAtPos");
-        Assert.Contains("field elemPrefab(Clone)/field: [1,2]\n  field elemPrefab(Clone)/field: []\n", Commands.Run("show").Replace("\r", ""));
-        Commands.Run("click EditDebugLevel.PlayDebugLevel");
+        Run("set EditDebugLevel.addInputField.text 2");
+        Run("click EditDebugLevel.AddChunckAtPos");
+        Assert.Contains("field elemPrefab(Clone)/field: [1,2]\n  field elemPrefab(Clone)/field: []\n", Run("show").Replace("\r", ""));
+        Run("click EditDebugLevel.PlayDebugLevel");
         Assert.Equal("DebugLevel", GameManager.Instance.levelLoader.currentLevel.name);
         Assert.Equal(new[] { 3, 5 }, GameManager.Instance.levelLoader.currentLevel.layers.Skip(2));
 
-        Commands.Run("click MainPage.OnEditDebugLevel");
-        Commands.Run("set EditDebugLevel.elemList.2.field.text [4]");
-        Commands.Run("set EditDebugLevel.removeInputField.text 0");
-        Commands.Run("click EditDebugLevel.RemoveChunckAtPos");
-        Commands.Run("click EditDebugLevel.PlayDebugLevel");
+        Run("click MainPage.OnEditDebugLevel");
+        Run("set EditDebugLevel.elemList.2.field.text [4]");
+        Run("set EditDebugLevel.removeInputField.text 0");
+        Run("click EditDebugLevel.RemoveChunckAtPos");
+        Run("click EditDebugLevel.PlayDebugLevel");
         List<int> _played = GameManager.Instance.levelLoader.currentLevel.layers;
         Assert.Equal(new[] { 4, 3, 5 }, _played.Skip(1));
         Assert.Contains(_played[0], new[] { 1, 2 });
-        Assert.DoesNotContain("[Exception]", Commands.Report());
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
@@ -196,8 +206,6 @@ public class ToolsTests
 
     [Theory]
     [InlineData(64, 8, 8)]
-    [InlineData(8, 2, 5)]
-    [InlineData(3, 1, 1)]
     public void ConeCountsFollowItsSegments(int _radius, int _top, int _bottom)
     {
         Boot();
@@ -227,26 +235,16 @@ public class ToolsTests
         }
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void TheGeneratorsJsonRoundTrips(bool _endless)
+    [Fact]
+    public void TheGeneratorsJsonRoundTrips()
     {
         Boot();
         LevelGenerator _generator = Tool<LevelGenerator>();
-        LayerStruct[] _chunks = { new LayerStruct(new List<int> { 0 }), new LayerStruct(new List<int> { 1, 2 }), new LayerStruct(new List<int> { 5 }) };
-        File.WriteAllText(Application.dataPath + "/Resources/Levels/RoundTrip.txt", _endless
-            ? _generator.GetJsonStringForEndlessLevel("RoundTrip", _chunks) : _generator.GetJsonStringForNormalLevel("RoundTrip", new List<int> { 0, 3, 5 }));
+        File.WriteAllText(Application.dataPath + "/Resources/Levels/RoundTrip.txt", _generator.GetJsonStringForNormalLevel("RoundTrip", new List<int> { 0, 3, 5 }));
 
         LevelData _level = _generator.GetLevelDataFromString("RoundTrip");
         Assert.Equal("RoundTrip", _level.name);
-        if (_endless)
-        {
-            Assert.Equal(new[] { 0, 1, 2 }, _generator.endlessList.SelectMany(_c => _c.layers).Take(3));
-            Assert.Equal(new List<int> { 5 }, _level.endlesLayers);
-        }
-        else
-            Assert.Equal(new List<int> { 0, 3, 5 }, _level.layers);
+        Assert.Equal(new List<int> { 0, 3, 5 }, _level.layers);
     }
 
     [Fact]

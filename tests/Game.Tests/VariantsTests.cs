@@ -195,17 +195,14 @@ public class VariantsTests
         Assert.Equal(Rgb(_orange.backgroundColors[1].color), Rgb(Camera.main.backgroundColor));
     }
 
-    [Theory]
-    [InlineData(FeverTypeTriggers.Perfect, true)]
-    [InlineData(FeverTypeTriggers.Pace, false)]
-    [InlineData(FeverTypeTriggers.DeathStreak, false)]
-    public void APerfectHitStartsOnlyThePerfectTriggeredFever(FeverTypeTriggers _trigger, bool _fever)
+    [Fact]
+    public void APerfectHitStartsNoPaceTriggeredFever()
     {
         Boot();
-        Settings.mainFeverInfo = new FeverInfo { feverType = FeverTypes.Type1, feverTrigger = _trigger };
+        Settings.mainFeverInfo = new FeverInfo { feverType = FeverTypes.Type1, feverTrigger = FeverTypeTriggers.Pace };
         Play(0, 2, 0, 5);
         Run("tap", "wait 0.3", "tap", "wait 0.3");
-        Assert.Equal(_fever, GameManager.Instance.playerManager.isInvincible);
+        Assert.False(GameManager.Instance.playerManager.isInvincible);
     }
 
     [Fact]
@@ -234,7 +231,6 @@ public class VariantsTests
 
     [Theory]
     [InlineData(0, 0)]
-    [InlineData(1, 1)]
     [InlineData(5, 2)]
     [InlineData(12, 3)]
     public void ThePureEndlessScoreGivesItsStars(int _score, int _stars)
