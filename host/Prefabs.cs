@@ -197,7 +197,7 @@ public static class Prefabs
         _design.ReferencesSettings.bigInnerNbFill = Disk("bigInnerNbFill");
         _design.ReferencesSettings.smallInnerNbFill = Disk("smallInnerNbFill");
 
-        BasePlayer _player = (BasePlayer)Make(typeof(BasePlayer), "Player");
+        BasePlayer _player = (BasePlayer)Make(typeof(DefaultPlayer), "Player");
         _design.PlayerSettings.playerMechanics.Add(_player);
 
         foreach (ScriptableObject _asset in new ScriptableObject[] { _design.Settings, _design.PlayerSettings,

@@ -98,6 +98,7 @@ public class GameManager : MonoBehaviour
         levelController.Init();
         adsController.Init();
         achManager.Init();
+        ((GameOverPage)UIManager.Instance.menuPages[(int)MenuPages.GameOverPage]).InitLabels();
 
         //the main page loads the default level (LoadDefault) when it shows; the loading screen over it starts the audio
         UIManager.Instance.ChangePage(0);
@@ -296,6 +297,8 @@ public class GameManager : MonoBehaviour
 
     public void DebugChangeCohort(string _cohortName)
     {
+        if (DesignData.Instance.CohortSettings.GetCohort(_cohortName) == null)
+            return;
         userData.savedData.CohortName = _cohortName;
         ActionsController.Instance.SendOnCohortChanged(_cohortName);
 

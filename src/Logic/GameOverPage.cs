@@ -195,6 +195,17 @@ public class GameOverPage : AbstractMenuPage
         this.SetUpLabels();
     }
 
+    /// <summary>
+    /// Inits the labels before the first run: the ones counting deaths count from the first.
+    /// </summary>
+    public void InitLabels()
+    {
+        foreach (GameOverLabel label in this.labels.Concat(this.levelLabels))
+        {
+            label.Init();
+        }
+    }
+
     private void SetUpLabels()
     {
         this.sortedLabels = this.labels.OrderBy(o => o.PriorityLevel).ToList();
@@ -202,7 +213,6 @@ public class GameOverPage : AbstractMenuPage
 
         foreach (GameOverLabel label in GameManager.Instance.levelController.currentLevel.isendless ? this.sortedLabels : this.sortedLevelLabels.Concat(this.sortedLabels))
         {
-            label.Init();
             if (label.IsAvailable())
             {
                 label.gameObject.SetActive(true);

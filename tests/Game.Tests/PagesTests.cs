@@ -371,4 +371,14 @@ public class PagesTests
         UIManager.Instance.ActivateFireVigniete(false);
         Assert.False(Active("onFireVigniete"));
     }
+
+    [Fact]
+    public void TheSkipLevelLabelShowsAtTheThirdDeathOnALevel()
+    {
+        GameOver(0);
+        Restart();
+        Assert.DoesNotContain("GOSkipLevelLabel", Labels());
+        Restart();
+        Assert.Contains("GOSkipLevelLabel", Labels());
+    }
 }

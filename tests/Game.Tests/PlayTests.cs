@@ -87,8 +87,8 @@ public class PlayTests
         Assert.Contains("[SDK] Rewarded video watched", Commands.Report());
         Assert.Equal(PlayerState.IDLE, PlayerController.playerState);
 
-        Assert.Contains("page: 1 InGamePage", Run("tap"));
-        Run("wait 0.8", "tap", "wait 0.3");
+        Assert.Contains("page: 1 InGamePage", Run("wait 1", "tap"));   // the resume tap also shoots, into WeakPoint1
+        Run("wait 0.3");
         Assert.Equal(4, Session.currentProgression);
     }
 

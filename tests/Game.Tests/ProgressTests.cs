@@ -213,4 +213,41 @@ public class ProgressTests : IDisposable
         Assert.True(Saved.SoundOn);
         Assert.Equal(_gift, Saved.OpenGiftTimer);
     }
+
+    [Fact]
+    public void ThePremiumTabSellsItsSkinsForCoinsAndABoughtOneCanBeChosen()
+    {
+        Boot();
+        Saved.SoftCurrency = 150;
+        Commands.Run("click MainPage.OnStoreButton");
+        Commands.Run("click CharacterSelectPage.OnPremiumButton");
+        Assert.Equal(new[] { 7, 8, 9 }, Array.ConvertAll(UIManager.Instance.GetComponentsInChildren<StoreChar>(), _c => _c.skinId));
+
+        Assert.Contains("BuyCharInfoPopup/info: Buy this character for 120", Commands.Run("click StoreChar#0.OnCharButton"));
+        Commands.Run("click BuyCharInfoPopup.OnBuy");
+        Assert.Equal(30, Saved.SoftCurrency);
+        Commands.Run("click StoreChar#0.OnCharButton");
+        Assert.Equal(7, Saved.CurrentCharacter);
+
+        Commands.Run("click StoreChar#1.OnCharButton");
+        Commands.Run("click BuyCharInfoPopup.OnBuy");
+        Assert.Equal(30, Saved.SoftCurrency);
+        Assert.Equal(new[] { 0, 7 }, Saved.characters);
+    }
+
+    [Fact]
+    public void TheSpinConfirmationWaitsUntilTheOpenUnlockPopupHasClosed()
+    {
+        Boot();
+        Saved.SoftCurrency = DesignData.Instance.Settings.currencyToBuyPlayerSkin;
+        for (int _i = 0; _i < 5; _i++)
+            Lose("main", 0);
+        string _screen = Commands.Run("click GameOverPage.OnCollectButton") + Commands.Run("wait 2.5");
+        Assert.Contains("UnlockBallPopup/info: Play 5 games", _screen);
+        Assert.DoesNotContain("ConfirmationPopup", _screen);
+
+        _screen = Commands.Run("click UnlockBallPopup.OnOkBtn");
+        Assert.Equal(3, Saved.CurrentCharacter);
+        Assert.Contains("ConfirmationPopup/okText: Spin", _screen);
+    }
 }

@@ -148,8 +148,7 @@ public class ServicesTests
         Commands.Click("GameOverPage.GoToMainPage");
         Commands.Click("MainPage.OnStoreButton");
         Assert.Equal("MainPage-Store", Event("ButtonPressed")["ButtonName"]);
-        GameManager.Instance.DebugChangeCohort("other");
-        Assert.Equal("other", Event("CohortChanged")["CohortName"]);
+        Assert.Equal("default", Event("CohortChanged")["CohortName"]);
     }
 
     [Theory]

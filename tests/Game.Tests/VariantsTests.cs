@@ -259,4 +259,37 @@ public class VariantsTests
     {
         return string.Format("{0:0.00} {1:0.00} {2:0.00}", _c.r, _c.g, _c.b);
     }
+
+    [Fact]
+    public void AStageGameWithThreeInitialLayersPlaysEveryStageToTheWinPage()
+    {
+        Boot(true);
+        Settings.stageDistanceFromCenter = 6;
+        Settings.mainEndlessLevels = new List<LevelStruct>();
+        Settings.stageEndlessLevels = new List<StageLevelStruct> { new StageLevelStruct { stages = new[] { "L2", "M2" }
+            .Select(_level => new LevelStruct(_level, "Green", true, 0, "5", "", "", "", "", "", 0)).ToList() } };
+        GameManager.Instance.LoadDefault();
+        Run("tap");
+        for (int _shot = 0; _shot < 5; _shot++)
+            Run("tap", "wait 0.3");
+        Run("wait 1.5");
+        for (int _shot = 0; _shot < 4; _shot++)
+            Run("tap", "wait 0.3");
+        Assert.Equal(1, Session.playsWon);
+        Assert.Contains("page: 15 WinEndlessPage", Run("wait 1"));
+    }
+
+    [Theory]
+    [InlineData(new[] { 0, 7, 0, 0, 7, 0, 0, 5 })]
+    [InlineData(new[] { 0, 0, 0, 7, 0, 0, 5 })]
+    public void WithThreeInitialLayersEveryCrustDropsAsItsRingIsPassed(int[] _layers)
+    {
+        Boot();
+        Settings.crustIdentifyingLayer = 7;
+        Play(_layers);
+        for (int _shot = 0; _shot < _layers.Length - 1; _shot++)
+            Run("tap", "wait 0.3");
+        Assert.NotEmpty(Crusts);
+        Assert.DoesNotContain(Crusts, _crust => _crust.GetComponentInChildren<Rigidbody>().isKinematic);
+    }
 }

@@ -1,8 +1,7 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
-/// The player of the run: creates it, reads its taps, keeps the run's score, hits and pace fever.
+/// The player of the run: creates it, keeps the run's score, hits and pace fever.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
@@ -20,7 +19,6 @@ public class PlayerController : MonoBehaviour
     private BasePlayer currentPlayer;
     private float lastPaceHitTime;
     private float paceTime;
-    private int playFrame;
 
     private void Awake()
     {
@@ -40,20 +38,6 @@ public class PlayerController : MonoBehaviour
         {
             PaceFeverTarget = 0;
             ActionsController.Instance.SendOnResetArrowPace();
-        }
-
-        if (playerState != PlayerState.ALIVE)
-        {
-            return;
-        }
-
-        //a tap on the screen (not on the UI) shoots, as BasePlayer reads it; not the tap that started the play
-        if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began && Time.frameCount != playFrame)
-        {
-            if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
-            {
-                ActionsController.Instance.SendOnTap();
-            }
         }
     }
 
@@ -78,7 +62,6 @@ public class PlayerController : MonoBehaviour
         currentPlayer = Instantiate(_prefab, DesignData.Instance.PlayerSettings.playerStartPosition, Quaternion.identity, transform);
         currentPlayer.RegisterToEvents();
         currentPlayer.OnCreatePlayer(GameManager.Instance.skinManager.currentSkin);
-        playFrame = Time.frameCount;
 
         ActionsController.Instance.SendOnPlayerChanged(currentPlayer);
     }
@@ -95,7 +78,6 @@ public class PlayerController : MonoBehaviour
     public void ExitIdleState()
     {
         playerState = PlayerState.ALIVE;
-        playFrame = Time.frameCount;
         currentPlayer.ExitIdleState();
     }
 

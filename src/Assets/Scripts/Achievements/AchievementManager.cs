@@ -54,16 +54,11 @@ public class AchievementManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows each achievement unlocked since the last call, one popup after the other, then calls _onDone.
+    /// Shows each achievement unlocked since the last call, one popup after the other once the open one has closed,
+    /// then calls _onDone.
     /// </summary>
     public void GetUnlockedAchievements(Action _onDone = null)
     {
-        if (unlockedAchievements.Count == 0)
-        {
-            _onDone?.Invoke();
-            return;
-        }
-
         List<Achievement> _toShow = new List<Achievement>(unlockedAchievements);
         unlockedAchievements.Clear();
 
@@ -72,6 +67,11 @@ public class AchievementManager : MonoBehaviour
 
     private IEnumerator ShowUnlockedAchievements(List<Achievement> _toShow, Action _onDone)
     {
+        while (UIManager.Instance.unlockBallPopup.gameObject.activeSelf)
+        {
+            yield return null;
+        }
+
         foreach (Achievement _achievement in _toShow)
         {
             int _characterId = _achievement.data.unlockCharacterId;

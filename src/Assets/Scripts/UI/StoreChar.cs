@@ -30,6 +30,12 @@ public class StoreChar : MonoBehaviour
     {
         if (GameManager.Instance.userData.savedData.characters.Contains(skinId) == false)
         {
+            PlayerSkin skin = GameManager.Instance.skinManager.GetPlayerSkin(skinId);
+            if (skin.isPremium)
+            {
+                UIManager.Instance.buyCharInfoPopup.OpenPopup(skinId, skin.price);
+                return;
+            }
             AchievementData achData = GameManager.Instance.achManager.GetAchievementData(skinId);
             int achProgress = GameManager.Instance.achManager.CurrentAchievementProgress(skinId);
 

@@ -417,8 +417,9 @@ public class LevelLoader : MonoBehaviour
             CreateLayersList(initialLayerIndex);
 
             if (currentIndex == 0)
-                ActionsController.Instance.SendOnUpdateCameraPosition(-instantiatedObjects[_level.layers.Count - 1].transform.position, true);
-            stageContainerList[currentIndex].UpdatePosition(instantiatedObjects[_level.layers.Count - 1].transform.position.y, currentIndex * stageAngle);
+                ActionsController.Instance.SendOnUpdateCameraPosition(DesignData.Instance.Settings.numberOfInitialLayers == 0 ? -instantiatedObjects[_level.layers.Count - 1].transform.position : Vector3.zero, true);
+            if (DesignData.Instance.Settings.numberOfInitialLayers == 0)
+                stageContainerList[currentIndex].UpdatePosition(instantiatedObjects[_level.layers.Count - 1].transform.position.y, currentIndex * stageAngle);
             ActionsController.Instance.SendOLevelnProgressionIncreased(0);
             ActionsController.Instance.SendOnSetFirstTarget(instantiatedObjects[0].transform.GetChild(0));
 
@@ -1137,7 +1138,6 @@ public class LevelLoader : MonoBehaviour
         }
         else
         {
-            currentCrust = instantiatedCrusts[0];
             currentCrustIndex = 0;
             retCrustCount = -1;
         }
@@ -1199,9 +1199,9 @@ public class LevelLoader : MonoBehaviour
 
     void OnChangeCrust()
     {
-        if (currentCrust != null)
+        if (currentCrustIndex < instantiatedCrusts.Count)
         {
-            currentCrust.DropCrust();
+            instantiatedCrusts[currentCrustIndex].DropCrust();
             currentCrustIndex++;
             if (currentCrustIndex < instantiatedCrusts.Count)
             {

@@ -44,6 +44,22 @@ public class CharacterSelectPage : AbstractMenuPage
 	{
 		Clear ();
 
+		if (isPremium)
+		{
+			foreach (PlayerSkin _skin in DesignData.Instance.PlayerSettings.playersSkins.FindAll (_s => _s.isPremium))
+			{
+				StoreChar _premiumChar = Instantiate (storeCharPrefab);
+				_premiumChar.InitStoreChar (_skin.id, _skin.playerTexture, GameManager.Instance.userData.savedData.characters.Contains (_skin.id), this);
+				_premiumChar.transform.SetParent (standarCharContainer.transform, false);
+				if (GameManager.Instance.skinManager.currentSkinId == _skin.id)
+				{
+					currentChar = _premiumChar;
+				}
+				charList.Add (_premiumChar);
+			}
+			return;
+		}
+
 		var _defChar = Instantiate (storeCharPrefab);
 		_defChar.InitStoreChar (0, DesignData.Instance.PlayerSettings.playersSkins[0].playerTexture, true, this);
 		_defChar.transform.SetParent (standarCharContainer.transform, false);
