@@ -49,7 +49,19 @@ public static class Commands
         Engine.Frame();
     }
 
-    /// <summary>What the scene's button calls on the active object carrying that component.</summary>
+    /// <summary>The buttons the host's scene has none of: the debug unlocks of what the store sells.</summary>
+    private static readonly string[] noButton = { "MainPage.OnDebugAllLevels", "CharacterSelectPage.UnlockAllChars" };
+
+    /// <summary>The buttons that sit inside a part of their item (a level item's), by the part's field.</summary>
+    private static readonly Dictionary<string, string> parts = new Dictionary<string, string>
+    {
+        { "OnPlay", "uiUnlockedGO" }, { "OnLockButton", "uiLockedGO" },
+    };
+
+    /// <summary>
+    /// What the scene's button calls on the active object carrying that component: a public method, a button inside a
+    /// part of its item only while that part shows.
+    /// </summary>
     public static void Click(string _target, params string[] _args)
     {
         int _dot = _target.LastIndexOf('.');
@@ -57,14 +69,26 @@ public static class Commands
         string[] _nth = _typeName.Split('#');   // Type#n: the n-th active one (from 0), e.g. one item of a list
         Type _type = TypeOf(_nth[0]);
         Component _component = Find(_type, _nth.Length > 1 ? int.Parse(_nth[1]) : 0);
-        MethodInfo _method = _type?.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+        MethodInfo _method = _type?.GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(_m => _m.Name == _methodName && _m.GetParameters().Length == _args.Length);
-        if (_component == null || _method == null)
+        FieldInfo _part = _component != null && parts.ContainsKey(_methodName)
+            ? Scene.SerializedFields(_type).FirstOrDefault(_f => _f.Name == parts[_methodName]) : null;
+        if (_component == null || _method == null || noButton.Contains(_type.Name + "." + _methodName)
+            || _part != null && !((GameObject)_part.GetValue(_component)).activeInHierarchy)
         {
-            Debug.LogError("[Host] Nothing active to click: " + _target);
+            Debug.LogError("[Host] No button shows for " + _target);
             return;
         }
-        object[] _values = _method.GetParameters().Select((_p, _i) => Convert(_args[_i], _p.ParameterType)).ToArray();
+        object[] _values;
+        try
+        {
+            _values = _method.GetParameters().Select((_p, _i) => Convert(_args[_i], _p.ParameterType)).ToArray();
+        }
+        catch (Exception)
+        {
+            Debug.LogError("[Host] Wrong argument for " + _target + ": " + string.Join(" ", _args));
+            return;
+        }
         Press(() => _method.Invoke(_component, _values));
     }
 
@@ -81,32 +105,53 @@ public static class Commands
             .Where(_go => _go.activeInHierarchy).Select(_go => _go.GetComponent(_type)).Where(_c => _c != null).ElementAtOrDefault(_index);
     }
 
-    /// <summary>What the inspector (or typing into a field) sets: a field or property, by a path from the component.</summary>
+    /// <summary>What an inspector shows or a player types into an input field: a path from the (n-th) active component.</summary>
     public static void Set(string _path, string _value)
     {
         string[] _names = _path.Split('.');
-        object _owner = Find(TypeOf(_names[0]));
-        for (int _i = 1; _owner != null && _i < _names.Length; _i++)
+        string[] _nth = _names[0].Split('#');
+        try
         {
-            if (_owner is System.Collections.IList _items && int.TryParse(_names[_i], out int _index))
-            {
-                _owner = _items[_index];
-                continue;
-            }
-            BindingFlags _flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-            FieldInfo _field = _owner.GetType().GetField(_names[_i], _flags);
-            PropertyInfo _property = _field == null ? _owner.GetType().GetProperty(_names[_i], _flags) : null;
-            if (_field == null && _property == null)
-                _owner = null;
-            else if (_i < _names.Length - 1)
-                _owner = _field != null ? _field.GetValue(_owner) : _property.GetValue(_owner);
-            else if (_field != null)
-                _field.SetValue(_owner, Convert(_value, _field.FieldType));
-            else
-                _property.SetValue(_owner, Convert(_value, _property.PropertyType));
+            if (!Set(Find(TypeOf(_nth[0]), _nth.Length > 1 ? int.Parse(_nth[1]) : 0), _names, 1, _value))
+                Debug.LogError("[Host] No inspector field nor input field: " + _path);
         }
-        if (_owner == null)
-            Debug.LogError("[Host] Nothing active to set: " + _path);
+        catch (Exception)
+        {
+            Debug.LogError("[Host] Can't set " + _path + " to " + _value);
+        }
+    }
+
+    /// <summary>
+    /// Sets the path from _names[_i] on: a public or [SerializeField] field of the component, then through [Serializable]
+    /// values, lists and ScriptableObjects; the text of an input field; whether the platform has a video to show. A
+    /// struct on the path is a copy: it is written back into its owner.
+    /// </summary>
+    private static bool Set(object _owner, string[] _names, int _i, string _value)
+    {
+        bool _last = _i == _names.Length - 1;
+        if (_owner is InputField _input && _names[_i] == "text" && _last)
+            _input.text = _value;
+        else if (_owner is PlatformSDK _sdk && _names[_i] == "rewardedAvailable" && _last)
+            _sdk.rewardedAvailable = bool.Parse(_value);
+        else if (_owner is System.Collections.IList _items && int.TryParse(_names[_i], out int _index) && !_last)
+        {
+            object _item = _items[_index];
+            if (!Set(_item, _names, _i + 1, _value))
+                return false;
+            _items[_index] = _item;
+        }
+        else
+        {
+            FieldInfo _field = _owner != null && (_i == 1 || _owner is ScriptableObject || _owner.GetType().IsDefined(typeof(SerializableAttribute)))
+                ? Scene.SerializedFields(_owner.GetType()).FirstOrDefault(_f => _f.Name == _names[_i]) : null;
+            if (_field == null)
+                return false;
+            object _next = _last ? Convert(_value, _field.FieldType) : _field.GetValue(_owner);
+            if (!_last && !Set(_next, _names, _i + 1, _value))
+                return false;
+            _field.SetValue(_owner, _next);
+        }
+        return true;
     }
 
     private static object Convert(string _arg, Type _type)

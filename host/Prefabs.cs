@@ -203,6 +203,9 @@ public static class Prefabs
         foreach (ScriptableObject _asset in new ScriptableObject[] { _design.Settings, _design.PlayerSettings,
             _design.EnvironmentSkinSettings, _design.CohortSettings, _design.ReferencesSettings })
             Blank(_asset, 0);
+        // each skin's arrow is a mesh, as Arrow colours it
+        foreach (PlayerSkin _skin in _design.PlayerSettings.playersSkins)
+            _skin.normalArrow.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "normalArrow" };
     }
 
     /// <summary>

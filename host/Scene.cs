@@ -64,7 +64,13 @@ public static class Scene
             typeof(UnlockLevelPopup), typeof(SettingsPopup), typeof(InvitePopup), typeof(NotificationPopup),
             typeof(BuyCharInfoPopup), typeof(NextStarPopup), typeof(UnlockBallPopup), typeof(FetchPopup),
             typeof(PrivacyPopup), typeof(PlayMainEndlessPopup), typeof(LoadingScreen) })
-            Add(_popup, _popup.Name, _ui.transform, false);
+        {
+            // a popup's Animation holds its open and close clips, as the prefab's does
+            Animation _anim = (Animation)typeof(MenuPopup).GetField("anim", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(Add(_popup, _popup.Name, _ui.transform, false));
+            _anim.AddClip(new AnimationClip(), "OpenAnim");
+            _anim.AddClip(new AnimationClip(), "CloseAnim");
+        }
         Add<CameraFlash>("CameraFlash", _ui.transform);
 
         Prefabs.Settings(_design);

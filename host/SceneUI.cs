@@ -1,6 +1,7 @@
 // The scene's UI joins that one object per type can't settle: the game over, win and gift pages' labels (children
-// of their page), each page's own animation helpers pointing at the page's texts and fills, and the design lists
-// the scene fills (the gift timer ladder, the prize batches, the privacy text).
+// of their page), the game over's new record text inside its container, each page's own animation helpers pointing
+// at the page's texts and fills, and the design lists the scene fills (the gift timer ladder, the prize batches, the
+// privacy text).
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -22,6 +23,10 @@ public static class SceneUI
         Helper<TextIncrementAnimation>(_win, "currentScoreAnimation", "uiCoins", "textUI");
         Helper<TextIncrementAnimation>(_win, "currentEarnedScoreAnimation", "totalEarnedUI", "textUI");
         Helper<ScoreAnimation>(_gift, "scoreAnim", "headerCoins", "scoreText");
+
+        // the new record text sits inside its container, as it shows only with it
+        ((Text)Field(typeof(GameOverPage), "newRecordText").GetValue(_gameOver)).transform
+            .SetParent(((GameObject)Field(typeof(GameOverPage), "newRecordContainer").GetValue(_gameOver)).transform, false);
 
         GOUntilNextLabel _untilNext = Scene.Add<GOUntilNextLabel>("untilNext", _gift.transform, false);
         Set(_gift, "untilNext", _untilNext);

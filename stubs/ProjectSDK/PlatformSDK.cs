@@ -1,7 +1,8 @@
 // Stand-in for the platform SDK behind IProjectSDK (ads, store, analytics, leaderboards): no platform here.
-// The store answers "not paid" unless a test's own call set the product paid; a rewarded video is watched;
-// an interstitial closes at once; analytics events are recorded and logged.
+// The store answers "not paid" unless a test's own call set the product paid; a rewarded video is watched, ending on
+// the next frame; an interstitial closes at once; analytics events are recorded and logged.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -60,8 +61,15 @@ public class PlatformSDK : IProjectSDK
         return rewardedAvailable;
     }
 
+    /// <summary>The video plays while the game goes on; it ends, watched, on the next frame.</summary>
     public void ShowRewardedVideo(Action<bool> _onComplete)
     {
+        GameManager.Instance.StartCoroutine(PlayVideo(_onComplete));
+    }
+
+    private IEnumerator PlayVideo(Action<bool> _onComplete)
+    {
+        yield return null;
         Debug.Log("[SDK] Rewarded video watched");
         _onComplete(true);
     }

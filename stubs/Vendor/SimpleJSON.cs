@@ -1,5 +1,6 @@
 // Stand-in for the SimpleJSON vendor library (not served by any registry): the node tree its callers use,
-// parsed and written through System.Text.Json. A missing key or a JSON null reads as C# null.
+// parsed and written through System.Text.Json. A missing key reads as an empty value (JSONLazyCreator: AsBool false,
+// AsInt 0, Count 0, "") that compares equal to null, as in SimpleJSON; a JSON null reads as C# null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -83,15 +84,16 @@ namespace SimpleJSON
             }
         }
 
-        public static bool operator ==(JSONNode _a, object _b) { return ReferenceEquals(_a, _b); }
-        public static bool operator !=(JSONNode _a, object _b) { return !ReferenceEquals(_a, _b); }
+        public static bool operator ==(JSONNode _a, object _b) { return ReferenceEquals(_a, _b) || IsMissing(_a) && IsMissing(_b); }
+        public static bool operator !=(JSONNode _a, object _b) { return !(_a == _b); }
+        static bool IsMissing(object _node) { return _node == null || _node is JSONLazyCreator; }
         public override bool Equals(object _obj) { return ReferenceEquals(this, _obj); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
         public static implicit operator JSONNode(string _s) { return new JSONString(_s); }
         public static implicit operator JSONNode(int _n) { return new JSONNumber(_n); }
         public static implicit operator JSONNode(bool _b) { return new JSONBool(_b); }
-        public static implicit operator string(JSONNode _node) { return _node == null ? null : _node.Value; }
+        public static implicit operator string(JSONNode _node) { return ReferenceEquals(_node, null) ? null : _node.Value; }
         public static implicit operator int(JSONNode _node) { return _node.AsInt; }
     }
 
@@ -106,7 +108,7 @@ namespace SimpleJSON
             get
             {
                 JSONNode node;
-                return dict.TryGetValue(_key, out node) ? node : null;
+                return dict.TryGetValue(_key, out node) ? node : new JSONLazyCreator();
             }
         }
 
@@ -151,6 +153,12 @@ namespace SimpleJSON
                 arr.Add(item == null ? null : item.ToJsonNode());
             return arr;
         }
+    }
+
+    /// <summary>What a missing key reads as: an empty value, equal to null.</summary>
+    public class JSONLazyCreator : JSONNode
+    {
+        internal override JsonNode ToJsonNode() { return null; }
     }
 
     public class JSONString : JSONNode

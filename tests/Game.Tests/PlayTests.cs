@@ -73,7 +73,7 @@ public class PlayTests
         _screen = Run("wait 0.5");
         Assert.Contains("page: 6 GameOverPage", _screen);
         Assert.Contains("GameOverPage/progressValueText: 60% COMPLETED!", _screen);
-        Assert.Contains("GameOverPage/newRecordText: NEW RECORD 3", _screen);
+        Assert.Contains("GameOverPage/newRecordContainer/newRecordText: NEW RECORD 3", _screen);
         Assert.Equal(3, GameManager.Instance.userData.savedData.GetMainModeInfo().CurrentBestScore);
     }
 

@@ -73,8 +73,10 @@ public class ToolsTests
 
         Commands.Run("click LevelLoaderPreview.DisplayLevels");
         Assert.Equal(Names(Level("L1").Concat(Level("L2"))), Layers());
+        Commands.Run("set LevelLoaderPreview.cohortToPreview.levelsToLoad 3,1");
         Commands.Run("click LevelLoaderPreview.DisplayCohortLevels");
-        Assert.Equal(Names(Level(DesignData.Instance.CohortSettings.GetCohort("default").mainEndlessLevels[0].level)), Layers());
+        List<LevelStruct> _cohort = DesignData.Instance.CohortSettings.GetCohort("default").mainEndlessLevels;
+        Assert.Equal(Names(Level(_cohort[3].level).Concat(Level(_cohort[1].level))), Layers());
         LevelGenerator _generator = Tool<LevelGenerator>();
         _generator.GetLevelDataFromString("Endless");
         LayerStruct[] _chunks = _generator.endlessList;
@@ -130,7 +132,7 @@ public class ToolsTests
         Assert.Equal(new[] { 3, 5 }, GameManager.Instance.levelLoader.currentLevel.layers.Skip(2));
 
         Commands.Run("click MainPage.OnEditDebugLevel");
-        Commands.Run("set EditDebugLevel.elemList.2.field.text [4]");
+        Commands.Run("set EditDebugLevelElem#2.field.text [4]");
         Commands.Run("set EditDebugLevel.removeInputField.text 0");
         Commands.Run("click EditDebugLevel.RemoveChunckAtPos");
         Commands.Run("click EditDebugLevel.PlayDebugLevel");

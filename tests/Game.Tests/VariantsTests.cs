@@ -76,6 +76,18 @@ public class VariantsTests
     }
 
     [Fact]
+    public void TheArrowShowsThePaceAndTurnsBackToItsFirstColourWhenThePaceLapses()
+    {
+        Boot();
+        Settings.mainFeverInfo = new FeverInfo { feverType = FeverTypes.Type2, feverTrigger = FeverTypeTriggers.Pace };
+        Play(0, 0, 0, 0, 5);
+        Run("tap", "wait 0.3", "tap", "wait 0.3");
+        Assert.Equal(Settings.environmentSkin.GetColor(2), ArrowColour());
+        Assert.DoesNotContain("[Exception]", Run("wait 4"));
+        Assert.Equal(Settings.environmentSkin.GetColor(0), ArrowColour());
+    }
+
+    [Fact]
     public void AFallStageHitDropsTheCrustAndPlayGoesOn()
     {
         Boot();
@@ -248,6 +260,12 @@ public class VariantsTests
         ActionsController.Instance.SendPlayerDeath(0);
         Run("wait 1");
         Assert.Equal(_stars, GameManager.Instance.userData.savedData.GetMainModeInfo().CurrentStars);
+    }
+
+    /// <summary>The colour of the arrow waiting to be shot.</summary>
+    private static Color ArrowColour()
+    {
+        return Engine.SceneObjects.Select(_go => _go.GetComponent<Arrow>()).Last(_a => _a != null).GetComponentInChildren<MeshRenderer>().material.color;
     }
 
     private static Color Pillar()
