@@ -246,7 +246,7 @@ public class ProgressTests : IDisposable
         Assert.Contains("UnlockBallPopup/info: Play 5 games", _screen);
         Assert.DoesNotContain("ConfirmationPopup", _screen);
 
-        _screen = Commands.Run("click UnlockBallPopup.OnOkBtn");
+        _screen = Commands.Run("click UnlockBallPopup.OnOkBtn") + Commands.Run("wait 1");
         Assert.Equal(3, Saved.CurrentCharacter);
         Assert.Contains("ConfirmationPopup/okText: Spin", _screen);
     }
