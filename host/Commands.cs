@@ -59,8 +59,8 @@ public static class Commands
     };
 
     /// <summary>
-    /// What the scene's button calls on the active object carrying that component: a public method, a button inside a
-    /// part of its item only while that part shows.
+    /// What the scene's button calls on the active object carrying that component: a public method of a developer tool,
+    /// or one with at most one argument on the UI; on a level item only its two buttons, each only while its part shows.
     /// </summary>
     public static void Click(string _target, params string[] _args)
     {
@@ -73,7 +73,10 @@ public static class Commands
             .FirstOrDefault(_m => _m.Name == _methodName && _m.GetParameters().Length == _args.Length);
         FieldInfo _part = _component != null && parts.ContainsKey(_methodName)
             ? Scene.SerializedFields(_type).FirstOrDefault(_f => _f.Name == parts[_methodName]) : null;
+        bool _tool = _component != null && SceneTools.Roots.Contains(_component.transform.root);
         if (_component == null || _method == null || noButton.Contains(_type.Name + "." + _methodName)
+            || !_tool && (_component.transform.root != UIManager.Instance.transform || _args.Length > 1)
+            || _component is LevelSelectorBase && _part == null
             || _part != null && !((GameObject)_part.GetValue(_component)).activeInHierarchy)
         {
             Debug.LogError("[Host] No button shows for " + _target);

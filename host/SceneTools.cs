@@ -2,6 +2,7 @@
 // previews and the dev level loader on the scene's LevelLoader, the FPS counter and display, the UV render and a
 // few meshes made with the library's own Create. Their inspector values are set here; the dev level loader, whose
 // Start and Update would take over the game's start, stays disabled until a command enables it.
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -14,8 +15,12 @@ public static class SceneTools
     /// <summary>The parent of the meshes the tools made; the host's show prints them.</summary>
     public static Transform Meshes { get; private set; }
 
+    /// <summary>The roots of the tools' objects: with the UI, what the host's click reaches.</summary>
+    public static List<Transform> Roots { get; private set; }
+
     public static void Add(LevelLoader _loader)
     {
+        int _before = Engine.SceneObjects.Count();
         // Unity loads from every Resources folder under the project; the stand-in from the build's one.
         LevelGenerator.LEVEL_SAVE_PATH = "/Resources/Levels/";
         int _finish = _loader.Layers.FindIndex(_l => _l.transform.GetChild(0).CompareTag("Finish"));
@@ -62,6 +67,7 @@ public static class SceneTools
             _cone.transform.SetParent(_chart.transform, false);
             _chart.Elements.Add(new ConeChart.Element(_cone) { Value = _i + 1 });
         }
+        Roots = Engine.SceneObjects.Skip(_before).Select(_go => _go.transform.root).Distinct().ToList();
     }
 
     /// <summary>What the tools show: the meshes made, the FPS counter and display, the text typed in the UI's fields.</summary>
