@@ -1,6 +1,6 @@
 // Stand-in for the SimpleJSON vendor library (not served by any registry): the node tree its callers use,
-// parsed and written through System.Text.Json. A missing key reads as an empty value (JSONLazyCreator: AsBool false,
-// AsInt 0, Count 0, "") that compares equal to null, as in SimpleJSON; a JSON null reads as C# null.
+// parsed and written through System.Text.Json. A missing key reads as an empty value (JSONEmpty: AsBool false,
+// AsInt 0, Count 0, "") that compares equal to null, as its callers test it; a JSON null reads as C# null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,7 +86,7 @@ namespace SimpleJSON
 
         public static bool operator ==(JSONNode _a, object _b) { return ReferenceEquals(_a, _b) || IsMissing(_a) && IsMissing(_b); }
         public static bool operator !=(JSONNode _a, object _b) { return !(_a == _b); }
-        static bool IsMissing(object _node) { return _node == null || _node is JSONLazyCreator; }
+        static bool IsMissing(object _node) { return _node == null || _node is JSONEmpty; }
         public override bool Equals(object _obj) { return ReferenceEquals(this, _obj); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
@@ -108,7 +108,7 @@ namespace SimpleJSON
             get
             {
                 JSONNode node;
-                return dict.TryGetValue(_key, out node) ? node : new JSONLazyCreator();
+                return dict.TryGetValue(_key, out node) ? node : new JSONEmpty();
             }
         }
 
@@ -156,7 +156,7 @@ namespace SimpleJSON
     }
 
     /// <summary>What a missing key reads as: an empty value, equal to null.</summary>
-    public class JSONLazyCreator : JSONNode
+    public class JSONEmpty : JSONNode
     {
         internal override JsonNode ToJsonNode() { return null; }
     }
