@@ -1,7 +1,7 @@
 // The scene's progress pages, as the scene file would hold them: the level selector's standard and extreme items
 // (each unlocking the next), the mode card (its values from Resources/ModData), the mode level item and the store
 // item prefabs. Blank art: the lock, unlock and done marks are labels, so `show` tells which is on; each skin's
-// arrow is named after the skin, and `show` says which one the arrow in play wears.
+// icon and arrow are named after the skin, and `show` says which skins the store lists and which the arrow wears.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -34,14 +34,19 @@ public static class SceneProgress
         Label(Get<GameObject>(_char, "activeContainer"), "SELECTED");
         Set(_ui.menuPages[(int)MenuPages.CharacterSelectPage], "storeCharPrefab", _char);
         foreach (PlayerSkin _skin in ((DesignData)Object.FindObjectOfType(typeof(DesignData))).PlayerSettings.playersSkins)
+        {
             _skin.normalArrow.name = _skin.CharacterName + "Arrow";
+            _skin.playerTexture.name = _skin.CharacterName;
+        }
     }
 
-    /// <summary>The skin the arrow in play wears: its arrow art is named after the skin.</summary>
+    /// <summary>The skins the store lists and the one the arrow in play wears: their art is named after the skin.</summary>
     public static string Report()
     {
         Arrow _arrow = (Arrow)Object.FindObjectOfType(typeof(Arrow));
-        return _arrow == null ? "" : "\n  arrow: " + Get<GameObject>(_arrow, "normalArrow").name;
+        StoreChar[] _chars = UIManager.Instance.GetComponentsInChildren<StoreChar>();
+        return (_chars.Length == 0 ? "" : "\n  store: " + string.Join(", ", _chars.Select(_c => Get<Image>(_c, "charIcon").sprite.name)))
+            + (_arrow == null ? "" : "\n  arrow: " + Get<GameObject>(_arrow, "normalArrow").name);
     }
 
     /// <summary>The page's items playing these level files, each item unlocking the next.</summary>

@@ -224,7 +224,7 @@ public class ProgressTests : IDisposable
         Assert.Equal(new[] { 7, 8, 9 }, Array.ConvertAll(UIManager.Instance.GetComponentsInChildren<StoreChar>(), _c => _c.skinId));
 
         Assert.Contains("BuyCharInfoPopup/info: Buy this character for 120", Commands.Run("click StoreChar#0.OnCharButton"));
-        Commands.Run("click BuyCharInfoPopup.OnBuy");
+        Assert.Contains("CharacterSelectPage/coins: 30", Commands.Run("click BuyCharInfoPopup.OnBuy"));
         Assert.Equal(30, Saved.SoftCurrency);
         Commands.Run("click StoreChar#0.OnCharButton");
         Assert.Equal(7, Saved.CurrentCharacter);

@@ -122,6 +122,7 @@ public class CharacterSelectPage : AbstractMenuPage
 	{
 		standardCharButton.color = unselectedColor;
 		premiumCharButton.color = selectedColor;
+		coins.text = GameManager.Instance.userData.savedData.SoftCurrency.ToString ();
 		CreateStoreSkins (true);
 	}
 
