@@ -104,12 +104,13 @@ public class AnalyticsController
     public void OnGameOver(int _layerIndex)
     {
         LevelInfo levelInfo    = GameManager.Instance.levelController.currentLevel; //get the current level
-        ModInformation modInfo = GameManager.Instance.userData.savedData.GetOrCreateModInfo(levelInfo.playerType, levelInfo.world); //get the current mod info
 
         if (levelInfo == null)
         {
             Debug.Log("[AnalyticsController] The current level is null, not sending event!");
+            return;
         }
+        ModInformation modInfo = GameManager.Instance.userData.savedData.GetOrCreateModInfo(levelInfo.playerType, levelInfo.world); //get the current mod info
 
         //set parameters of the event
         Dictionary<string, object> parameters = new Dictionary<string, object>()
@@ -142,6 +143,7 @@ public class AnalyticsController
         if (_level == null)
         {
             Debug.Log("[AnalyticsController] The current level is null, not sending event!");
+            return;
         }
 
         string modName = string.Empty;
@@ -171,12 +173,13 @@ public class AnalyticsController
     public void OnLevelFinish()
     {
         LevelInfo levelInfo = GameManager.Instance.levelController.currentLevel;
-        ModInformation modInfo = GameManager.Instance.userData.savedData.GetOrCreateModInfo(levelInfo.playerType, levelInfo.world);
 
         if (levelInfo == null)
         {
             Debug.Log("[AnalyticsController] The current level is null, not sending event!");
+            return;
         }
+        ModInformation modInfo = GameManager.Instance.userData.savedData.GetOrCreateModInfo(levelInfo.playerType, levelInfo.world);
 
         //set parameters of the event
         Dictionary<string, object> parameters = new Dictionary<string, object>()
