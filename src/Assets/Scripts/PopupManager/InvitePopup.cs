@@ -39,7 +39,7 @@ public class InvitePopup : MenuPopup
     public void OnTelegramButton()
     {
         ActionsController.Instance.SendPlayButtonSound();
-        Application.OpenURL("tg://msg?text=test");
+        Application.OpenURL("tg://msg?text=" + DesignData.Instance.Settings.checkOutGameMessage);
     }
 
 }
