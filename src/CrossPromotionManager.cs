@@ -24,7 +24,8 @@ public class CrossPromotionManager : MonoBehaviour
 
     public void Start()
     {
-        isAndroid = true;
+        isIos = Application.platform == RuntimePlatform.IPhonePlayer;
+        isAndroid = !isIos;
         ComputeLocalPromotionsItems();
     }
 
@@ -154,6 +155,7 @@ public class CrossPromotionManager : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.LogError("[Location] Error getting location " + www.error);
+            _onComplete?.Invoke();
         }
         else
         {

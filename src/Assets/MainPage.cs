@@ -279,7 +279,7 @@ public class MainPage : AbstractMenuPage
 
         ActionsController.Instance.SendOnCrossPromotionLink(currentCPD.crossName);
         ActionsController.Instance.SendOnButtonEvent("MainPage-CrossPromotionLink-" + currentCPD.crossName + " - in ch - " + GameManager.Instance.userData.savedData.CohortName);
-        Application.OpenURL(currentCPD.androidLink);
+        Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? currentCPD.iosLink : currentCPD.androidLink);
     }
 
     // Update is called once per frame

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Debug and Application (Unity is not here): log lines go to Engine.Log.
+// Stand-in for UnityEngine's Debug and Application (Unity is not here): log lines go to Engine.Log; the platform is
+// Engine.Platform (an Android device unless a test says otherwise).
 using System;
 
 namespace UnityEngine
@@ -31,6 +32,8 @@ namespace UnityEngine
     {
         public static bool isPlaying => true;
 
+        public static RuntimePlatform platform => Engine.Platform;
+
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 
         public static void OpenURL(string _url)
@@ -39,4 +42,6 @@ namespace UnityEngine
             Engine.Log.Add("OpenURL " + _url);
         }
     }
+
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 }

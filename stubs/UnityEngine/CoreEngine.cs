@@ -12,6 +12,8 @@ namespace UnityEngine
         public static bool PointerOverUI;
         /// <summary>No network: every web request fails (reset with the scene).</summary>
         public static bool Offline;
+        /// <summary>The device Application.platform reports (reset with the scene).</summary>
+        public static RuntimePlatform Platform = RuntimePlatform.Android;
         public static string PlayerPrefsFile;
         public static readonly List<string> Log = new List<string>();
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -226,6 +228,7 @@ namespace UnityEngine
             Time.Reset();
             Input.s_Tap = Input.s_PendingTap = null;
             PointerOverUI = Offline = false;
+            Platform = RuntimePlatform.Android;
             PlayerPrefs.Reset();
             Log.Clear();
             OpenedUrls.Clear();

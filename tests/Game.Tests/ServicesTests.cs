@@ -182,6 +182,21 @@ public class ServicesTests
         Assert.Equal("Tower Ball", Event("CrossPromotion")["Link"]);
     }
 
+    [Fact]
+    public void OnAnIosDeviceThePromotionsFollowTheIosFlagsAndTheLinkOpensTheIosStore()
+    {
+        Scene.Load(null);
+        Engine.Platform = RuntimePlatform.IPhonePlayer;
+        Settings.crossPromotionDesign[0].useAndroid = false;
+        Saved.TotalGamesPlayed = Settings.crossPromotionMinGamesToDisplay;
+        Engine.Run(0.5f);
+        Commands.Click("MainPage.OnStoreButton");
+        Assert.Contains("crossPromotionName: Tower Ball", Commands.Run("click CharacterSelectPage.OnHomePage"));
+
+        Commands.Click("MainPage.OnCrossPromotionLink");
+        Assert.Contains("https://apps.example/ios/towerball", Engine.OpenedUrls);
+    }
+
     [Theory]
     [InlineData(true, false, "Tower Ball,Skill Arena")]
     [InlineData(false, true, "")]
@@ -198,6 +213,15 @@ public class ServicesTests
             .Select(_p => _p.crossName).Distinct().OrderByDescending(_n => _n);
         Assert.Equal(_promotions, string.Join(",", _names));
         Assert.DoesNotContain("[Exception]", Commands.Report());
+    }
+
+    [Fact]
+    public void TheTelegramShareSendsTheInviteMessage()
+    {
+        Boot();
+        Commands.Click("MainPage.OnShareButton");
+        Commands.Click("InvitePopup.OnTelegramButton");
+        Assert.Contains("tg://msg?text=" + Settings.checkOutGameMessage, Engine.OpenedUrls);
     }
 
     [Fact]

@@ -48,6 +48,6 @@ public class CreditModePage : AbstractMenuPage
 	public void OnCrossPromotionClick ()
 	{
 		ActionsController.Instance.SendOnButtonEvent ("CreditModePage-CrossPromotionLink");
-		Application.OpenURL (crossPromotionLinkAndroid);
+		Application.OpenURL (Application.platform == RuntimePlatform.IPhonePlayer ? crossPromotionLinkIos : crossPromotionLinkAndroid);
 	}
 }
