@@ -282,4 +282,24 @@ public class ToolsTests
         _rr.Start = 2;
         Assert.Equal(new[] { "c_1", "c_2", "c_3" }, _rr.replacePositions.Keys);
     }
+
+    [Fact]
+    public void RiskAndRewardKeepsTheEditorsSettingsWhenItsAssetIsSavedAndReloaded()
+    {
+        GeneratorInfo _asset = ScriptableObject.CreateInstance<GeneratorInfo>();
+        _asset.rrInfo.CohortName = "c";
+        _asset.rrInfo.End = 4;
+        _asset.rrInfo.Start = 2;
+        _asset.rrInfo.RRLevelPercentage = 30;
+        _asset.rrInfo.LayerNumbers = 2;
+        _asset.rrInfo.RRLayerNb = 2;
+        // the asset written and read back with the engine's serialization rules
+        GeneratorInfo _reloaded = ScriptableObject.CreateInstance<GeneratorInfo>();
+        JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(_asset), _reloaded);
+        RiskAndReward _rr = _reloaded.rrInfo;
+        Assert.Equal(("c", 2, 4, 30f, 2), (_rr.CohortName, _rr.Start, _rr.End, _rr.RRLevelPercentage, _rr.LayerNumbers));
+
+        _rr.RRLayerNb = 3;
+        Assert.Equal(3, _rr.rrLayerIndex.Count);
+    }
 }

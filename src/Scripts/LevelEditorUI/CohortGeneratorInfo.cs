@@ -29,18 +29,30 @@ public class CohortGeneratorInfo
     public string alternativeLevel;
     [SerializeField]
     public int alternativeFreq;
+    [SerializeField]
     private AnimationCurve easyCurve;
+    [SerializeField]
     private AnimationCurve mediumCurve;
+    [SerializeField]
     private AnimationCurve hardCurve;
+    [SerializeField]
     private float startEasyPercentage;
+    [SerializeField]
     private float startMediumPercentage;
+    [SerializeField]
     private float startHardPercentage;
+    [SerializeField]
     private float endEasyPercentage;
+    [SerializeField]
     private float endMediumPercentage;
+    [SerializeField]
     private float endHardPercentage;
+    [SerializeField]
     private int layerTypesNb;
     private int lastRespiroStep;
+    [SerializeField]
     private int nol;
+    [SerializeField]
     private int intervalNb;
 
     [SerializeField]
@@ -307,7 +319,7 @@ public class CohortGeneratorInfo
 
         for (int i = 0; i < IntervalNb; i++)
         {
-            if (currentLevel != -1 && currentLevel > intervalList[i].Min && currentLevel <= intervalList[i].Max)
+            if (currentLevel != -1 && currentLevel >= intervalList[i].Min && currentLevel <= intervalList[i].Max)
             {
                 error = "Interval " + (i - 1) + " is overlapping with interval " + i;
                 return true;
@@ -321,8 +333,8 @@ public class CohortGeneratorInfo
 
     public bool IsPercentageFull(ref string error)
     {
-        float percentageStart = StartEasy + StartMedium + StartHard;
-        float percentageEnd = EndEasy + EndMedium + EndHard;
+        float percentageStart = Mathf.Round((StartEasy + StartMedium + StartHard) * 1000f) / 1000f;
+        float percentageEnd = Mathf.Round((EndEasy + EndMedium + EndHard) * 1000f) / 1000f;
 
         if (percentageStart == 100 && percentageEnd == 100)
         {
@@ -362,9 +374,13 @@ public class CohortGeneratorInfo
 [Serializable]
 public class IntervalInfo
 {
+    [SerializeField]
     private int min;
+    [SerializeField]
     private int max;
+    [SerializeField]
     private int maxLength;
+    [SerializeField]
     private int layerNb;
     public List<int> layersRandom;
     public int selectedSkin;

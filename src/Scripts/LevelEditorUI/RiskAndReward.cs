@@ -5,9 +5,12 @@ using UnityEngine;
 [Serializable]
 public class RiskAndReward
 {
+    [SerializeField]
     private string cohortName;
     public int cohortIndex;
+    [SerializeField]
     private int min;
+    [SerializeField]
     private int max;
     public bool layersFoldOut;
     public bool positionsFoldOut;
@@ -20,11 +23,14 @@ public class RiskAndReward
 
     public string rrLevelName;
     public int rrLevelStep;
+    [SerializeField]
     private float rrLevelPercentage;
+    [SerializeField]
     private int layerNb;
     public int rrLevelCohortIndex;
     public List<int> layersRandom;
 
+    [SerializeField]
     private int rrLayerNb;
 
     public RiskAndReward()
