@@ -41,7 +41,7 @@ public class EditDebugLevel : MonoBehaviour
             }
 
 
-            JSONObject parsedObject = new JSONObject();
+            JSONObject parsedObject = null;
             try
             {
                 parsedObject = JSONNode.Parse(loadedResource.text) as JSONObject;
@@ -139,7 +139,13 @@ public class EditDebugLevel : MonoBehaviour
             List<int> optionalsPerChunk = new List<int>();
             for (int j = 0; j < values.Length; j++)
             {
-                optionalsPerChunk.Add(int.Parse(values[j]));
+                int parsedValue;
+                if (!int.TryParse(values[j], out parsedValue))
+                {
+                    UIManager.Instance.OpenInformationPopup("Error", "Add only ints in the chunks, you entered " + currentChunks[i], "Ok", null);
+                    return;
+                }
+                optionalsPerChunk.Add(parsedValue);
             }
 
             if (optionalsPerChunk.Count > 0)

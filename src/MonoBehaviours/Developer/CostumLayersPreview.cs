@@ -77,7 +77,7 @@ public class CostumLayersPreview : MonoBehaviour
 			Debug.LogError("The level " + _level + " couldn't be loaded");
 		}
 		
-		SimpleJSON.JSONObject levelJsonString = new SimpleJSON.JSONObject();
+		SimpleJSON.JSONObject levelJsonString = null;
 		try
 		{
 			levelJsonString = SimpleJSON.JSONNode.Parse(txt.text) as SimpleJSON.JSONObject;

@@ -178,7 +178,7 @@ public class LevelGenerator : MonoBehaviour
 			return null;
 		}
 		
-		SimpleJSON.JSONObject levelJsonString = new SimpleJSON.JSONObject();
+		SimpleJSON.JSONObject levelJsonString = null;
 		try
 		{
 			levelJsonString = SimpleJSON.JSONNode.Parse(txt.text) as SimpleJSON.JSONObject;

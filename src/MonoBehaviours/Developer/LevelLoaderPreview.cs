@@ -29,7 +29,7 @@ public class LevelLoaderPreview : MonoBehaviour
 		int currentRow = 0;
 		foreach (int id in layersToPreview)
 		{
-			if (levelLoader.Layers.Count > id && levelLoader.Layers[id] != null)
+			if (id >= 0 && levelLoader.Layers.Count > id && levelLoader.Layers[id] != null)
 			{
 				CreateLayer(id, new Vector3(currentLevel * rowWidth, -currentRow * rowHeight, 0));
 			}
@@ -62,7 +62,7 @@ public class LevelLoaderPreview : MonoBehaviour
 
 		foreach (int idLvl in cohortToPreview.levelsToLoad)
 		{
-			if (cohort.mainEndlessLevels.Count > idLvl)
+			if (idLvl >= 0 && cohort.mainEndlessLevels.Count > idLvl)
 			{
 				if (!string.IsNullOrEmpty(cohort.mainEndlessLevels[idLvl].level))
 				{
@@ -139,6 +139,11 @@ public class LevelLoaderPreview : MonoBehaviour
 	
 	public void LoadLevel (LevelData _leveldata, World _worldPosition = World.GoingDown, float _fromXPosition = 0f)
 	{
+		if (_leveldata == null)
+		{
+			Debug.LogError("[LevelLoaderPreview] The level data is null");
+			return;
+		}
 		levelLoader.layerCount = 0;
 		levelLoader.currentLevel = _leveldata;
 		levelLoader.lastPosition = Vector2.zero;
