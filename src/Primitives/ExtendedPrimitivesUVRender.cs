@@ -149,6 +149,8 @@ public class ExtendedPrimitivesUVRender : MonoBehaviour {
 		int size = (int)inspectorWidth / 10 * 10 - 8;
 		size = SystemInfo.graphicsShaderLevel > 30 ? 1024 : size;
 		if ( Cam.targetTexture == null || Cam.targetTexture.width != size ) {
+			if ( RT != null )
+				RT.Release();
 			RT = new RenderTexture( size, size, 32 );
 			RT.Create();
 			Cam.targetTexture = RT;
@@ -186,6 +188,8 @@ public class ExtendedPrimitivesUVRender : MonoBehaviour {
 	}
 
 	public void SaveToFile( int size, string name, Mesh m ) {
+		if ( RT != null )
+			RT.Release();
 		RT = new RenderTexture( size, size, 32 );
 		RT.Create();
 		Cam.targetTexture = RT;

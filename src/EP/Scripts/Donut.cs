@@ -105,7 +105,7 @@ namespace ExtendedPrimitives
 
       if (_radiusSegments != RadiusSegments)
       {
-        RadiusSegments = Mathf.Clamp(RadiusSegments, 1, 128);
+        RadiusSegments = Mathf.Clamp(RadiusSegments, 2, 128);
         SliceFilletSegments = Mathf.Clamp(SliceFilletSegments, 1, RadiusSegments - 1);
         requiredTopologyChange = true;
         _radiusSegments = RadiusSegments;
@@ -223,7 +223,8 @@ namespace ExtendedPrimitives
       }
       m.vertices = mVertices;
       m.normals = mNormals;
-      ObjectBounds.size = new Vector3(Radius * 1.5f, Height, Radius * 1.5f);
+      ObjectBounds.center = new Vector3(0, Height / 2f, 0);
+      ObjectBounds.size = new Vector3(Radius * 2f, Height, Radius * 2f);
       m.bounds = ObjectBounds;
     }
     void OnChangeUV()

@@ -17,6 +17,9 @@ public class FPSDisplay : MonoBehaviour
 
     void OnGUI()
     {
+        if (!showFPS)
+            return;
+
         int w = Screen.width, h = Screen.height;
 
         GUIStyle style = new GUIStyle();

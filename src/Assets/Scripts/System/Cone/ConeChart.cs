@@ -94,6 +94,8 @@ namespace ExtendedPrimitives
                 Elements[j].OriginY = summAbsValueous;
                 summAbsValueous += Elements[j].Value;
             }
+            if (summAbsValueous == 0)
+                summAbsValueous = 1;
             for (int j = 0; j < Elements.Count; j++)
             {
                 Elements[j].NormalizedBottomRadius = Elements[j].OriginY / summAbsValueous;

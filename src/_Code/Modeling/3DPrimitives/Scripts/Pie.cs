@@ -184,6 +184,7 @@ namespace ExtendedPrimitives {
 
             float y = Height;
 
+            ObjectBounds.center = new Vector3(0, Height / 2f, 0);
             ObjectBounds.size = new Vector3(Radius * 2f, Height, Radius * 2f);
 
             corner0.SetSizeParams(y, Radius, cSliceRadius, clampedFilletRadius, !FlipNormals);
