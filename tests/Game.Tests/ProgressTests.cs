@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -250,4 +251,24 @@ public class ProgressTests : IDisposable
         Assert.Equal(3, Saved.CurrentCharacter);
         Assert.Contains("ConfirmationPopup/okText: Spin", _screen);
     }
+
+    [Fact]
+    public void ALevelsPositionSettingReadsTheSameUnderACommaDecimalLocale()
+    {
+        CultureInfo _culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Boot();
+            DesignData.Instance.Settings.mainEndlessLevels[0].positionSetting = "2.5";
+            GameManager.Instance.LoadDefault();
+            Engine.Frame();
+            Assert.Equal(2.5f, GameManager.Instance.levelLoader.GetComponentInChildren<PillarCircle>().visualContainer.position.x, 3);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = _culture;
+        }
+    }
+
 }

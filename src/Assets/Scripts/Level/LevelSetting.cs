@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class LevelSetting
@@ -44,7 +45,7 @@ public class LevelSetting
         foreach (string s in splitString)
         {
             float f = 0;
-            if (float.TryParse(s, out f))
+            if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
             {
                 floats.Add(f);
             }
