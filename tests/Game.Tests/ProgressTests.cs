@@ -271,4 +271,15 @@ public class ProgressTests : IDisposable
         }
     }
 
+    [Fact]
+    public void FinishingALevelSavesTheNextRandomLevelAlsoWhenItsEnvironmentHasNoSkin()
+    {
+        Boot();
+        foreach (EndlessLevelStruct _level in DesignData.Instance.Settings.randomLevels.randomEndlessLevels)
+            _level.environmentName = "Nowhere";
+        Commands.Run("tap");
+        ActionsController.Instance.SendOnFinishLevel();
+        Assert.Contains("<b>1</b></color> COMPLETE", Commands.Run("wait 1"));
+        Assert.StartsWith("R", PlayerPrefs.GetString("PROGRESSION-Saved_Level"));
+    }
 }

@@ -474,7 +474,8 @@ public class LevelController : MonoBehaviour
                 _skin = DesignData.Instance.EnvironmentSkinSettings.GetSkin(DesignData.Instance.CohortSettings.GetRandomEnvironemnt(_endless.environmentName)); //get random environment for the given cohort
             }
 
-            _enviromnentName = _skin.environmentName;
+            if (_skin != null)
+                _enviromnentName = _skin.environmentName;
             //save this endless level until we actualy play it
             savedLevel.Save(_endless.level, _enviromnentName, _randomFinishLayer, _endless.levelDuration, 
                 _endless.shapeName, _endless.scaleSetting, _endless.positionSetting, _endless.colorSetting, _endless.rotationSetting, _endless.innerCapIndex);
