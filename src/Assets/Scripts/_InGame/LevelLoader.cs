@@ -367,6 +367,12 @@ public class LevelLoader : MonoBehaviour
 
     public void LoadStageLevel (LevelData _level, World _world, int currentIndex, bool loadLayers, Transform _parent)
     {
+        if (_level == null)
+        {
+            Debug.LogError("The current level is null");
+            return;
+        }
+
         Debug.LogError("LEVEL NAME: " + _level.name);
         GetLayerSize(_level.layers);
 
@@ -397,12 +403,6 @@ public class LevelLoader : MonoBehaviour
                 scoreUpdater.gameObject.SetActive(false);
 
             scoreUpdater.ApplySkin();
-
-            if (currentLevel == null)
-            {
-                Debug.LogError("The current level is null");
-                return;
-            }
 
             layerCount = 0;
             retCurrentRing = -1;
@@ -445,6 +445,12 @@ public class LevelLoader : MonoBehaviour
 
     public void LoadLevel (LevelData _level, World _world, int _from_level = 0, bool _deleteBehindPlayer = true)
     {
+        if (_level == null)
+        {
+            Debug.LogError("The current level is null");
+            return;
+        }
+
         GetLayerSize (_level.layers);
         if (progress50 != null)
           Destroy (progress50);
@@ -476,12 +482,6 @@ public class LevelLoader : MonoBehaviour
             scoreUpdater.gameObject.SetActive(false);
 
         scoreUpdater.ApplySkin();
-
-        if (currentLevel == null)
-        {
-            Debug.LogError("The current level is null");
-            return;
-        }
 
         Clear();
         currentWorld = _world;
@@ -833,7 +833,7 @@ public class LevelLoader : MonoBehaviour
         #endregion
 
         // To receive the object from json
-        JSONObject input = new JSONObject();
+        JSONObject input = null;
 
         // Catching an error in the json
         try
@@ -1062,7 +1062,7 @@ public class LevelLoader : MonoBehaviour
             outputValues.Add(_stageIndex.ToString(), layerList);
         output.Add(relateToSaveLayerIndex, outputValues);
 
-        PlayerPrefs.SetInt(relateToSaveLayerIndex, GameManager.Instance.levelController.stageREndlessIndex);
+        PlayerPrefs.SetInt(SAVED_RENDLESS_INDEX, GameManager.Instance.levelController.stageREndlessIndex);
         PlayerPrefs.SetString(relateToSaveLayerIndex, output.ToString());
     }
 #endregion
