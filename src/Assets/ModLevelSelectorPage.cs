@@ -41,7 +41,7 @@ public class ModLevelSelectorPage : AbstractMenuPage
             LevelSelectorMode lvl = Instantiate(uiLevelPrefab);
             lvl.transform.SetParent(extremeLevelsContainer, false);
             bool locked = _info.CurrentExtremeUnlockedLevel < count;
-            lvl.Init(locked, _info.GetExtremeLevelInformation(count).Finished, count, level, _playerType, _info.worldType, true);
+            lvl.Init(locked, _info.GetExtremeLevelInformation(count).Finished, count, level, _playerType, _info.worldType, true, _lava);
 
             if (instantiatedObject.Count > 0)
                 instantiatedObject[instantiatedObject.Count - 1].SetLockLevel(lvl);

@@ -35,7 +35,7 @@ public class LevelController : MonoBehaviour
     private const string INNER_CAP_KEY = "PROGRESSION-Inner_Cap_Setting";
 
     public int stagesCount { get; private set; }
-    public int stageREndlessIndex { get; private set; }
+    public int stageREndlessIndex { get; private set; } = -1;
 
     /*******************************/
     /********* Core Methods ********/

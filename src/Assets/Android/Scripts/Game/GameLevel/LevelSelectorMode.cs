@@ -18,6 +18,7 @@ public class LevelSelectorMode : LevelSelectorBase
         id = _id;
         locked = _locked;
         uiDone.SetActive(_done);
+        done = _done;
         uiLevel.text = _id.ToString();
         uiUnlockedLevel.text = _id.ToString();
         SetLevel();

@@ -26,8 +26,12 @@ public class LevelStruct : PropertyAttribute
     }
     public LevelStruct(LevelStruct _level)
     {
+        index = _level.index;
         level = _level.level;
         environmentName = _level.environmentName;
+        useRange = _level.useRange;
+        minRange = _level.minRange;
+        maxRange = _level.maxRange;
         endlessLevel = _level.endlessLevel;
         levelDuration = _level.levelDuration;
         finishLayers = _level.finishLayers;
