@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -249,5 +250,36 @@ public class ProgressTests : IDisposable
         _screen = Commands.Run("click UnlockBallPopup.OnOkBtn") + Commands.Run("wait 1");
         Assert.Equal(3, Saved.CurrentCharacter);
         Assert.Contains("ConfirmationPopup/okText: Spin", _screen);
+    }
+
+    [Fact]
+    public void ALevelsPositionSettingReadsTheSameUnderACommaDecimalLocale()
+    {
+        CultureInfo _culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Boot();
+            DesignData.Instance.Settings.mainEndlessLevels[0].positionSetting = "2.5";
+            GameManager.Instance.LoadDefault();
+            Engine.Frame();
+            Assert.Equal(2.5f, GameManager.Instance.levelLoader.GetComponentInChildren<PillarCircle>().visualContainer.position.x, 3);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = _culture;
+        }
+    }
+
+    [Fact]
+    public void FinishingALevelSavesTheNextRandomLevelAlsoWhenItsEnvironmentHasNoSkin()
+    {
+        Boot();
+        foreach (EndlessLevelStruct _level in DesignData.Instance.Settings.randomLevels.randomEndlessLevels)
+            _level.environmentName = "Nowhere";
+        Commands.Run("tap");
+        ActionsController.Instance.SendOnFinishLevel();
+        Assert.Contains("<b>1</b></color> COMPLETE", Commands.Run("wait 1"));
+        Assert.StartsWith("R", PlayerPrefs.GetString("PROGRESSION-Saved_Level"));
     }
 }
