@@ -159,4 +159,18 @@ public class PlayTests
         Assert.DoesNotContain("NEW RECORD", Run("tap", "wait 0.8"));
         Assert.Equal(5, GameManager.Instance.userData.savedData.GetMainModeInfo().CurrentBestScore);
     }
+
+    [Fact]
+    public void AShotThroughAPerfectRingAndTheCoinInsideCountsTheRingOnce()
+    {
+        Scene.Load(null);
+        Engine.Frame();
+        DesignData.Instance.Settings.generateFloatLightning = false;
+        DesignData.Instance.Settings.coinMinLayerFreq = DesignData.Instance.Settings.coinMaxLayerFreq = 1;
+        GameManager.Instance.levelLoader.LoadLevel(new LevelData("T", new List<int> { 0, 2, 5 }), World.GoingDown);
+
+        Run("tap", "tap", "wait 0.3", "tap", "wait 0.3");
+        Assert.Equal(1, GameManager.Instance.userData.savedData.SoftCurrency);
+        Assert.Equal(2, Session.nrOfhitsThisGame);
+    }
 }

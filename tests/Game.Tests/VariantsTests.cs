@@ -306,4 +306,53 @@ public class VariantsTests
         Assert.NotEmpty(Crusts);
         Assert.DoesNotContain(Crusts, _crust => _crust.GetComponentInChildren<Rigidbody>().isKinematic);
     }
+
+    [Theory]
+    [InlineData(FeverTypes.Type3)]
+    [InlineData(FeverTypes.Type4)]
+    public void AFeverStartedAgainWhileItRunsStillTakesOneArrowATap(FeverTypes _type)
+    {
+        Boot();
+        Settings.mainFeverInfo = new FeverInfo { feverType = _type, feverTrigger = FeverTypeTriggers.Perfect };
+        Play(1, 1, 1, 0, 5);
+        Run("click InGamePage.OnPerfectButton", "click InGamePage.OnPerfectButton", "wait 0.1");
+        Run("tap", "wait 0.15", "tap", "wait 0.15", "tap", "wait 0.15");
+        Assert.Equal(PlayerState.ALIVE, PlayerController.playerState);
+        Assert.Equal(3, Session.currentProgression);
+    }
+
+    [Fact]
+    public void AGradientBackgroundFadesFromTheColourItShows()
+    {
+        Boot();
+        Run("wait 1");
+        EnvironmentSkin _orange = DesignData.Instance.EnvironmentSkinSettings.GetSkin("Orange");
+        _orange.backgroundType = BackgroundType.Gradient;
+        _orange.backgroundColors[1].pointsToChange = 1;
+        EnvironmentManager _environment = Engine.SceneObjects.Select(_go => _go.GetComponent<EnvironmentManager>()).Single(_e => _e != null);
+        GameObject _gradient = (GameObject)typeof(EnvironmentManager).GetField("gradientContainer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_environment);
+        SpriteRenderer _sprite = new GameObject("Gradient").AddComponent<SpriteRenderer>();
+        _sprite.transform.SetParent(_gradient.transform, false);
+        Settings.mainEndlessLevels[0].environmentName = "Orange";
+        GameManager.Instance.LoadDefault();
+        Assert.Equal(Rgb(_orange.backgroundColors[0].color), Rgb(_sprite.color));
+
+        Run("tap", "tap", "wait 0.3");
+        Assert.Equal(1, Session.currentScore);
+        Assert.InRange(_sprite.color.r, _orange.backgroundColors[1].color.r, _orange.backgroundColors[0].color.r);
+    }
+
+    [Fact]
+    public void AnArrowOfTwoMaterialsTakesTheEnvironmentsMaterialForEach()
+    {
+        Boot();
+        MeshRenderer _skinArrow = GameManager.Instance.skinManager.currentSkin.normalArrow.GetComponent<MeshRenderer>();
+        _skinArrow.sharedMaterials = new[] { _skinArrow.sharedMaterial, new Material((Shader)null) { name = "arrowTip" } };
+        Material[] _environment = { new Material((Shader)null) { name = "normalArrow" }, new Material((Shader)null) { name = "arrowTip" } };
+        Settings.environmentSkin.materials.AddRange(_environment);
+
+        Play(0, 5);
+        MeshRenderer _arrow = Engine.SceneObjects.Select(_go => _go.GetComponent<Arrow>()).Last(_a => _a != null).GetComponentInChildren<MeshRenderer>();
+        Assert.Equal(_environment, _arrow.sharedMaterials);
+    }
 }

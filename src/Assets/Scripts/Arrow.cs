@@ -40,7 +40,7 @@ public class Arrow : MonoBehaviour {
 	bool hitFallStage;
 	bool checkCollision;
 	bool particlesPlaying;
-	Collider lastCollider;
+	HashSet <Collider> hitColliders = new HashSet <Collider> ();
 
 	Dictionary <string, Material> origMaterials = new Dictionary <string, Material> ();
 
@@ -131,11 +131,13 @@ public class Arrow : MonoBehaviour {
 	void UpdateMeshRenderes () {
 		origMaterials.Clear ();
 		foreach (MeshRenderer meshRenderer in meshRenderers) {
-			foreach (Material mat in meshRenderer.sharedMaterials) {
-				Material correctMat = DesignData.Instance.Settings.environmentSkin.GetMaterial (meshRenderer.sharedMaterial.name);
+			Material[] mats = meshRenderer.sharedMaterials;
+			for (int i = 0; i < mats.Length; i++) {
+				Material correctMat = DesignData.Instance.Settings.environmentSkin.GetMaterial (mats[i].name);
 				if (correctMat != null) {
-					meshRenderer.sharedMaterial = correctMat;
-					origMaterials.Add (meshRenderer.name, meshRenderer.sharedMaterial);
+					mats[i] = correctMat;
+					meshRenderer.sharedMaterials = mats;
+					origMaterials[meshRenderer.name] = meshRenderer.sharedMaterial;
 				}
 			}
 		}
@@ -196,7 +198,7 @@ public class Arrow : MonoBehaviour {
 		endPos = endPosition;
 		isLerping = true;
 		firstHit = true;
-		lastCollider = null;
+		hitColliders.Clear ();
 		invincibleArrow = GameManager.Instance.playerManager.isInvincible;
 		if (DesignData.Instance.Settings.stopAnimOnShoot) {
 			circleRef.StopAnim ();
@@ -353,7 +355,7 @@ public class Arrow : MonoBehaviour {
 	}
 
 	void OnColliderHit (Collider other, Vector3 hitPoint) {
-		if (other == lastCollider) {
+		if (hitColliders.Contains (other)) {
 			return;
 		}
 		if (other.CompareTag ("obstacle")) {
@@ -443,7 +445,7 @@ public class Arrow : MonoBehaviour {
 				circleRef.StopAnim ();
 			}
 		}
-		lastCollider = other;
+		hitColliders.Add (other);
 	}
 
 	void DiePointHit (Vector3 hitPoint) {
@@ -455,5 +457,6 @@ public class Arrow : MonoBehaviour {
 
 	void OnDestroy () {
 		CancelInvoke ();
+		ActionsController.Instance.onResetArrowPace -= OnResetPace;
 	}
 }

@@ -35,6 +35,7 @@ public class TypeThreeFever : UIOnFire
 
     public override void StartInvincible()
     {
+        ActionsController.Instance.onTap -= OnTap;
         ActionsController.Instance.onTap += OnTap;
         hitInfoContainer.SetActive(true);
         onFireAnim.gameObject.SetActive(true);

@@ -430,6 +430,7 @@ public class EnvironmentManager : MonoBehaviour
             {
                 gradientContainer.transform.GetChild(i).GetComponent<SpriteRenderer>().color = threshold.color;
             }
+            currentColor = threshold.color;
         }
         else if (currentSkin.backgroundType == BackgroundType.Tile)
         {

@@ -35,6 +35,8 @@ public class TypeFourFeverProgress : UIOnFire
             GameManager.Instance.Vibrate();
         }
 
+        ActionsController.Instance.onTap -= OnTap;
+        ActionsController.Instance.onPlayerDeath -= OnPlayerDeath;
         ActionsController.Instance.onTap += OnTap;
         ActionsController.Instance.onPlayerDeath += OnPlayerDeath;
 
