@@ -80,12 +80,13 @@ public class PillarCircle : MonoBehaviour {
         meshRenderers = this.GetComponentsInChildren<MeshRenderer>(true);
         foreach (MeshRenderer renderer in meshRenderers) {
             Material[] mats = renderer.sharedMaterials;
-            foreach (Material mat in mats) {
-                Material skinnedMat = DesignData.Instance.Settings.environmentSkin.GetMaterial(renderer.sharedMaterial.name);
+            for (int i = 0; i < mats.Length; i++) {
+                Material skinnedMat = DesignData.Instance.Settings.environmentSkin.GetMaterial(mats[i].name);
                 if (skinnedMat != null) {
-                    renderer.sharedMaterial = skinnedMat;
+                    mats[i] = skinnedMat;
                 }
             }
+            renderer.sharedMaterials = mats;
         }
     }
 
@@ -161,7 +162,7 @@ public class PillarCircle : MonoBehaviour {
                 arrow.ChangeTrailAlpha(trailAlpha);
             }
 
-            if (DesignData.Instance.Settings.HasPaceFever) {
+            if (!DesignData.Instance.Settings.useHitSidePerfect) {
                 float trailAlpha = (float)GameManager.Instance.playerManager.PaceFeverTarget / (float)DesignData.Instance.Settings.normalPacePerfectMaxTargets;
                 arrow.ChangeTrailAlpha(trailAlpha);
             }

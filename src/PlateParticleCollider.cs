@@ -5,7 +5,7 @@ public class PlateParticleCollider : MonoBehaviour {
     private ParticleSystem ps;
 
     private void OnTriggerEnter (Collider other) {
-        ps = Instantiate(DesignData.Instance.ReferencesSettings.plateParticles, Vector3.zero, Quaternion.identity, this.transform);
+        ps = Instantiate(DesignData.Instance.ReferencesSettings.plateParticles, this.transform.position, Quaternion.identity, this.transform);
         ps.Play();
         other.gameObject.SetActive(false);
     }

@@ -21,6 +21,8 @@ public class ShrinkOverTime : MonoBehaviour {
     public void Init (float _timeToShrink, float _delayToShrink) {
         timeToShrink = _timeToShrink;
         delayToShrink = _delayToShrink;
+        shrinkTimer = Time.time + timeToShrink + delayToShrink;
+        delayTimer = Time.time + delayToShrink;
         initialSize = this.transform.localScale.x;
     }
 

@@ -39,6 +39,10 @@ public class WaveEffect : MonoBehaviour
         }
         else
         {
+            foreach (var renderer in renderers)
+            {
+                Destroy(renderer.material);
+            }
             Destroy(gameObject);
         }
     }

@@ -14,7 +14,7 @@ public class ExplosionForce : MonoBehaviour
             if(item != null )
             {
                 Vector3 dir = (item.transform.position - transform.position).normalized;
-                item.AddForce(dir * Random.Range(minForce, maxForce) * Time.deltaTime, ForceMode.Impulse);
+                item.AddForce(dir * Random.Range(minForce, maxForce) * Time.fixedDeltaTime, ForceMode.Impulse);
             }
         }
      

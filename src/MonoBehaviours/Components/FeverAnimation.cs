@@ -50,7 +50,7 @@ public class FeverAnimation : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 			
-			if(animationsName.Length > 2)
+			if(animationsName.Length > 1)
 			{
 				feverAnimation.Play(animationsName[1]);
 			}

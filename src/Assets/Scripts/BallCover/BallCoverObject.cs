@@ -83,9 +83,9 @@ public class BallCoverObject : MonoBehaviour {
 			// pivote + 360 - angulo del donut.
 			if (donut != null && mat != null)
 			{
-				float pivotRotation = (donut.transform.eulerAngles.y + 360)%(361);
+				float pivotRotation = (donut.transform.eulerAngles.y + 360)%(360);
 				materialsPerAngle.Add(new DonutAnglesSettings(
-					(pivotRotation - donut.Angle + 360)%361,
+					(pivotRotation - donut.Angle + 360)%360,
 					pivotRotation,
 					mat ));
 

@@ -68,7 +68,7 @@ public class CollectableObject : MonoBehaviour,IInteractableObject
             inAnimation = false;
             foreach (Animation anim in anims)
             {
-                if (anim.isPlaying)
+                if (anim != null && anim.isPlaying)
                 {
                     inAnimation = true;
                     break;

@@ -59,12 +59,14 @@ public class LayerController : MonoBehaviour {
         SetRotation(randVal);
         foreach (MeshRenderer mesh in otherMaterials)
         {
-            foreach (Material mat in mesh.sharedMaterials)
+            Material[] mats = mesh.sharedMaterials;
+            for (int i = 0; i < mats.Length; i++)
             {
-                Material skin = DesignData.Instance.Settings.environmentSkin.GetMaterial(mesh.sharedMaterial.name);
+                Material skin = DesignData.Instance.Settings.environmentSkin.GetMaterial(mats[i].name);
                 if (skin != null)
-                    mesh.sharedMaterial = skin;
+                    mats[i] = skin;
             }
+            mesh.sharedMaterials = mats;
         }
         SaveDieMatOrig();
     }

@@ -26,7 +26,7 @@ public class LayerPrefab : MonoBehaviour
         foreach (SpriteRenderer sr in elementsInLayer)
         {
             if (sr == null)
-                return;
+                continue;
             sr.sprite = _skin.GetSprite(sr.sprite.name);
 			if(_layerScore != null)
 				sr.color = _layerScore.GetTintFromTag (sr.tag);
@@ -34,7 +34,7 @@ public class LayerPrefab : MonoBehaviour
         foreach (MeshRenderer me in meshRenderers)
         {
             if (me == null)
-                return;
+                continue;
             Material skin = _skin.GetMaterial(me.sharedMaterial.name);
             if (skin != null)
                 me.sharedMaterial = skin;
