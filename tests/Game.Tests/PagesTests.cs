@@ -259,6 +259,15 @@ public class PagesTests
     }
 
     [Fact]
+    public void SettingsOpensWithTheSavedMusicIcon()
+    {
+        Boot();
+        Saved.MusicOn = false;
+        Commands.Run("click MainPage.OnChangeSoundButton");
+        Assert.True(Active("musicOff") && !Active("musicOn"));
+    }
+
+    [Fact]
     public void ReviewPopupOpensTheRateLinkThenClosesOnReturn()
     {
         Boot();

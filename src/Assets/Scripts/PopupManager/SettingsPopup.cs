@@ -24,6 +24,8 @@ public class SettingsPopup : MenuPopup
     public void OpenPopup()
     {
         ChangeSoundIcon();
+        musicOn.SetActive(GameManager.Instance.userData.savedData.MusicOn);
+        musicOff.SetActive(!GameManager.Instance.userData.savedData.MusicOn);
 
         if (DesignData.Instance.Settings.vibrationGame)
         {
