@@ -84,7 +84,11 @@ public class WinAPrizePage : AbstractMenuPage
     public void GoBack()
     {
         ActionsController.Instance.SendPlayButtonSound();
-        if (GameManager.Instance.levelController.currentLevel.finished)
+        if (GameManager.Instance.levelController.currentLevel == null)
+        {
+            UIManager.Instance.ChangePage(UIManager.Pages.Main);
+        }
+        else if (GameManager.Instance.levelController.currentLevel.finished)
         {
             UIManager.Instance.ChangePage(UIManager.Pages.WinEndless);
         }
