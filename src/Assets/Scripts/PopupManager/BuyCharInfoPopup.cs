@@ -59,7 +59,7 @@ public class BuyCharInfoPopup : MenuPopup
         waitAnimStarted = true;
         onBtn.interactable = false;
 
-        StartCoroutine(WaitAnim());
+        StartCoroutine("WaitAnim");
     }
 
     IEnumerator WaitAnim()

@@ -53,7 +53,7 @@ public class ConfirmationPopup : MenuPopup
         okBtn.interactable = false;
         cancelBtn.interactable = false;
 
-        StartCoroutine(WaitAnim());
+        StartCoroutine("WaitAnim");
     }
 
     IEnumerator WaitAnim()

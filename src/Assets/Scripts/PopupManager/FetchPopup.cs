@@ -47,6 +47,7 @@ public class FetchPopup : MenuPopup
     {
         ActionsController.Instance.SendPlayButtonSound();
         if (onCancel != null) onCancel();
+        timer = float.MaxValue;
         Close();
     }
 

@@ -46,7 +46,7 @@ public class InformationPopup : MenuPopup
         waitAnimStarted = true;
         onBtn.interactable = false;
 
-        StartCoroutine(WaitAnim());
+        StartCoroutine("WaitAnim");
     }
 
     IEnumerator WaitAnim()
