@@ -288,7 +288,7 @@ public class MainPage : AbstractMenuPage
         //IF on the main menu AND/OR not in transition between menus.. and we click
         if (Input.GetMouseButtonDown(0) && !inAnimation)
         {
-            if (EventSystem.current.IsPointerOverGameObject(0))
+            if (EventSystem.current.IsPointerOverGameObject(0) || EventSystem.current.IsPointerOverGameObject())
                 return;
 
             OnStartGame();
@@ -324,7 +324,8 @@ public class MainPage : AbstractMenuPage
     private void CheckWorldUnlock()
     {
         int currentLevel = GameManager.Instance.userData.savedData.CurrentEndlessLevelIndex;
-        worldActiveButton.SetActive(true);
+        worldActiveButton.SetActive(currentLevel >= worldsUnlockReachLevel);
+        worldInactiveButton.SetActive(currentLevel < worldsUnlockReachLevel);
     }
 
     private void CheckStoreButton()

@@ -336,7 +336,7 @@ public class GameOverPage : AbstractMenuPage
         this.modesButton.SetActive(isMode && isEndless);
 
         this.secondModesLevel.SetActive(isMode && !isEndless);
-        this.voodooNormalCurrentScore.gameObject.SetActive(!isMode && !isEndless);
+        this.voodooNormalCurrentScore.gameObject.SetActive(this.voodooNormalCurrentScore.gameObject.activeSelf && !isMode && !isEndless);
 
         this.modGameOverBestScore.SetActive(isEndless && isNewBestScore);
         this.modGameOverNormal.SetActive(isEndless && !isNewBestScore);
@@ -355,9 +355,9 @@ public class GameOverPage : AbstractMenuPage
         }
     }
 
-    private void SetupPrizeProgression()
+    private void SetupPrizeProgression(int _collected)
     {
-        float startScore = (GameManager.Instance.userData.savedData.SoftCurrency - GameManager.Instance.userData.currentSession.currentScore) / (float)DesignData.Instance.Settings.currencyToBuyPlayerSkin;
+        float startScore = (GameManager.Instance.userData.savedData.SoftCurrency - _collected) / (float)DesignData.Instance.Settings.currencyToBuyPlayerSkin;
         float endScore = GameManager.Instance.userData.savedData.SoftCurrency / (float)DesignData.Instance.Settings.currencyToBuyPlayerSkin;
 
         if (startScore >= 1 || startScore == endScore)
@@ -430,7 +430,7 @@ public class GameOverPage : AbstractMenuPage
     {
         GameManager.Instance.userData.savedData.SoftCurrency += _softCurrency;
 
-        this.SetupPrizeProgression();
+        this.SetupPrizeProgression(_softCurrency);
         GameManager.Instance.userData.currentSession.currentScore = 0;
     }
 
@@ -491,7 +491,7 @@ public class GameOverPage : AbstractMenuPage
         {
             if (Input.GetMouseButtonDown(0))
             {
-                if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(0))
+                if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(0) || UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
                 {
                     return;
                 }

@@ -98,6 +98,7 @@ public class WinPage : AbstractMenuPage
         if (totalEarned <= 0)
         {
             GoHome();
+            return;
         }
 
         currentEarnedScoreAnimation.Init(incrementScoreAnimation, totalEarned, 0, CheckAchievements);
@@ -124,6 +125,7 @@ public class WinPage : AbstractMenuPage
             if (newScore == 0)
             {
                 GoHome();
+                return;
             }
 
             currentEarnedScoreAnimation.Init(incrementScoreAnimation, newScore, 0, CheckAchievements);

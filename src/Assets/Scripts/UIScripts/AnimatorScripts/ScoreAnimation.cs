@@ -37,7 +37,7 @@ public class ScoreAnimation : MonoBehaviour
 
         for (int i = _from; i <= _to; i++)
         {
-            currentTime = timeDelay - (_to - i) / difference * (timeDist + minDelay);
+            currentTime = timeDelay - (_to - i) / difference * timeDist;
 
             scoreText.text = i.ToString();
 

@@ -73,13 +73,13 @@ public class CharacterSelectPage : AbstractMenuPage
 
 		foreach (Achievement _achiev in _achievs)
 		{
-			StoreChar _playerCharacter = Instantiate (storeCharPrefab);
-
 			if (_achiev.data.unlockCharacterId >= DesignData.Instance.PlayerSettings.playersSkins.Count)
 			{
 				Debug.LogError ("[ChatracterSelectPage] The player id for achievement " + _achiev.data.achievementId + " doesn't exist!");
 				continue;
 			}
+
+			StoreChar _playerCharacter = Instantiate (storeCharPrefab);
 
 			var _skin = DesignData.Instance.PlayerSettings.playersSkins[_achiev.data.unlockCharacterId];
 
