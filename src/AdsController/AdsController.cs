@@ -1,4 +1,3 @@
-using Rallezo;
 using UnityEngine;
 
 public class AdsController

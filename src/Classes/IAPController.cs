@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using Facebook.Unity;
 using UnityEngine.Purchasing;
-using GalvoLin.IAP.Example;
 
 public class IAPController : IPurchaseDelegate
 {
