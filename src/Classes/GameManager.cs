@@ -101,7 +101,7 @@ public class GameManager : MonoBehaviour
         ((GameOverPage)UIManager.Instance.menuPages[(int)MenuPages.GameOverPage]).InitLabels();
 
         //the main page loads the default level (LoadDefault) when it shows; the loading screen over it starts the audio
-        UIManager.Instance.ChangePage(0);
+        UIManager.Instance.ChangePage((int)MenuPages.MainPage);
         UIManager.Instance.loadingPopup.Open();
     }
 
