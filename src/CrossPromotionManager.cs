@@ -148,8 +148,7 @@ public class CrossPromotionManager : MonoBehaviour
 
     IEnumerator GetLocation(Action _onComplete)
     {
-        string url = LOCATION_URL_API;
-        UnityWebRequest www = UnityWebRequest.Get(url);
+        UnityWebRequest www = UnityWebRequest.Get(LOCATION_URL_API);
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
