@@ -57,16 +57,16 @@ public class PillarCircle : MonoBehaviour {
         origRot = this.transform.localRotation.eulerAngles;
 
         if (DesignData.Instance.Settings.useInnerNumber) {
-            ScoreUpdater updater = Instantiate(DesignData.Instance.ReferencesSettings.innerScoreUpdater, this.transform, true) as ScoreUpdater;
+            ScoreUpdater updater = Instantiate(DesignData.Instance.ReferencesSettings.innerScoreUpdater, this.transform, true);
             updater.gameObject.SetActive(true);
             updater.ApplySkin();
             updater.UpdateCrustScore(GameManager.Instance.levelLoader.CurrentRing, this.transform.position);
 
             GameObject nbFill = null;
             if (otherColliders.Count > 0)
-                nbFill = Instantiate(DesignData.Instance.ReferencesSettings.smallInnerNbFill, this.transform) as GameObject;
+                nbFill = Instantiate(DesignData.Instance.ReferencesSettings.smallInnerNbFill, this.transform);
             else
-                nbFill = Instantiate(DesignData.Instance.ReferencesSettings.bigInnerNbFill, this.transform) as GameObject;
+                nbFill = Instantiate(DesignData.Instance.ReferencesSettings.bigInnerNbFill, this.transform);
 
         }
 
@@ -146,9 +146,9 @@ public class PillarCircle : MonoBehaviour {
 
     public void CreateArrow () {
         if (DesignData.Instance.Settings.weaponPrefab != null) {
-            arrowContainer = Instantiate(DesignData.Instance.Settings.weaponPrefab, this.gameObject.transform, false) as GameObject;
+            arrowContainer = Instantiate(DesignData.Instance.Settings.weaponPrefab, this.gameObject.transform, false);
         } else {
-            arrowContainer = Instantiate(DesignData.Instance.ReferencesSettings.arrowPrefab, this.gameObject.transform, false) as GameObject;
+            arrowContainer = Instantiate(DesignData.Instance.ReferencesSettings.arrowPrefab, this.gameObject.transform, false);
         }
 
         arrow = arrowContainer.GetComponentInChildren<Arrow>();
