@@ -158,12 +158,12 @@ public class PillarCircle : MonoBehaviour {
             arrow.ChangeColors(c);
 
             if (DesignData.Instance.Settings.useHitSidePerfect) {
-                float trailAlpha = (float)GameManager.Instance.playerManager.PaceFeverTarget / (float)DesignData.Instance.Settings.sidePerfectMaxTargets;
+                float trailAlpha = (float)GameManager.Instance.playerManager.PaceFeverTarget / DesignData.Instance.Settings.sidePerfectMaxTargets;
                 arrow.ChangeTrailAlpha(trailAlpha);
             }
 
             if (!DesignData.Instance.Settings.useHitSidePerfect) {
-                float trailAlpha = (float)GameManager.Instance.playerManager.PaceFeverTarget / (float)DesignData.Instance.Settings.normalPacePerfectMaxTargets;
+                float trailAlpha = (float)GameManager.Instance.playerManager.PaceFeverTarget / DesignData.Instance.Settings.normalPacePerfectMaxTargets;
                 arrow.ChangeTrailAlpha(trailAlpha);
             }
         }
