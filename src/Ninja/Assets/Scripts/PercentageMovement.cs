@@ -15,7 +15,7 @@ public class PercentageMovement : InGameEnvironmentBase
         transform.position = ((target.position - delay - startPosition) * percentage) + startPosition;
     }
 
-    public override void Init(Sprite _sprite, int _layerId = 2)
+    public override void Init(Sprite _sprite, int _sortId = 2)
     {
         base.Init(_sprite, 2);
         startPosition = transform.position;
