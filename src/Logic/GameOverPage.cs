@@ -286,7 +286,7 @@ public class GameOverPage : AbstractMenuPage
         this.labeledScoreAnimation.gameObject.SetActive(false);
         this.uiCoins.text = GameManager.Instance.userData.savedData.SoftCurrency.ToString();
 
-        this.prizeProgressBar.fillAmount = Mathf.Min(1, (float)GameManager.Instance.userData.savedData.SoftCurrency / (float)DesignData.Instance.Settings.currencyToBuyPlayerSkin);
+        this.prizeProgressBar.fillAmount = Mathf.Min(1, (float)GameManager.Instance.userData.savedData.SoftCurrency / DesignData.Instance.Settings.currencyToBuyPlayerSkin);
         this.currentScore.text = GameManager.Instance.userData.savedData.SoftCurrency.ToString();
         this.currentSpinNumber.text = GameManager.Instance.userData.savedData.CharacterBatch.ToString();
 

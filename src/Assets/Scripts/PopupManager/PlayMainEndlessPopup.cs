@@ -31,7 +31,7 @@ public class PlayMainEndlessPopup : MenuPopup
         currentScoreText.text = _score + ((nextStar > 0)? ("/" + nextStar) : string.Empty);
 
         //First star
-        float newFill = ((float)_score / (float)DesignData.Instance.Settings.endlessFirstStar);
+        float newFill = ((float)_score / DesignData.Instance.Settings.endlessFirstStar);
         if(newFill > 0)
         {
             newFill = newFill * (1f - progressionStarOffset) + progressionStarOffset;
@@ -39,7 +39,7 @@ public class PlayMainEndlessPopup : MenuPopup
         firstStarUI.fillAmount = newFill;
 
         //Second star
-        newFill = ((float)(_score - DesignData.Instance.Settings.endlessFirstStar) / (float)(DesignData.Instance.Settings.endlessSecondStar - DesignData.Instance.Settings.endlessFirstStar));
+        newFill = ((float)(_score - DesignData.Instance.Settings.endlessFirstStar) / (DesignData.Instance.Settings.endlessSecondStar - DesignData.Instance.Settings.endlessFirstStar));
         if (newFill > 0)
         {
             newFill = newFill * (1f - progressionStarOffset) + progressionStarOffset;
@@ -47,7 +47,7 @@ public class PlayMainEndlessPopup : MenuPopup
         secondStarUI.fillAmount = newFill;
 
         //Third star
-        newFill = ((float)(_score - DesignData.Instance.Settings.endlessSecondStar) / (float)(DesignData.Instance.Settings.endlessThirdStar - DesignData.Instance.Settings.endlessSecondStar));
+        newFill = ((float)(_score - DesignData.Instance.Settings.endlessSecondStar) / (DesignData.Instance.Settings.endlessThirdStar - DesignData.Instance.Settings.endlessSecondStar));
         if (newFill > 0)
         {
             newFill = newFill * (1f - progressionStarOffset) + progressionStarOffset;

@@ -33,7 +33,7 @@ public class ScoreAnimation : MonoBehaviour
     IEnumerator StartIncreaseAnimation(int _from, int _to)
     {
         float currentTime = minDelay;
-        float difference = (float)(_to - _from);
+        float difference = _to - _from;
 
         for (int i = _from; i <= _to; i++)
         {

@@ -418,7 +418,7 @@ public class InGamePage : AbstractMenuPage {
                 currentProgressionAnimation.Init(increaseProgresionAnimationTime,
                                              progressBarImage.fillAmount,
                                              Mathf.Min(1,
-                                             (float) _progression / (float) GameManager.Instance.levelController.currentLevel.finishTarget),
+                                             (float) _progression / GameManager.Instance.levelController.currentLevel.finishTarget),
                                              null,
                                              null);
             }
