@@ -11,19 +11,19 @@ public class MenuPopup : MonoBehaviour
     public delegate void OnCancel();
     public delegate void OnOk();
 
-    protected OnCancel rw;
+    protected OnCancel onCancelDelegate;
     protected OnOk onOk;
 
     protected void SetButtons(OnCancel _onCancel, OnOk _onOk)
     {
-        rw = _onCancel;
+        onCancelDelegate = _onCancel;
         onOk = _onOk;
     }
 
     protected void ClearDelegates()
     {
         onOk = null;
-        rw = null;
+        onCancelDelegate = null;
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ public class MenuPopup : MonoBehaviour
 
     public void OnCancelBtn()
     {
-        if (rw != null) rw();
+        if (onCancelDelegate != null) onCancelDelegate();
     }
 
     IEnumerator CloseAnimEnumerator()
