@@ -10,11 +10,11 @@ public class LoadingScreen : MenuPopup {
 
     public override void Open() {
         base.Open();
-        int whichone = GameManager.getApiInt();
-        Debug.LogError("Api level " + whichone);
-        if (whichone < 23) {
+        int apiLevel = GameManager.getApiInt();
+        Debug.LogError("Api level " + apiLevel);
+        if (apiLevel < 23) {
             TimeToWait = DesignData.Instance.Settings.androidLoadingScreenWaitTimeBelow6;
-        } else if (whichone >= 23 && whichone <= 25) {
+        } else if (apiLevel >= 23 && apiLevel <= 25) {
             TimeToWait = DesignData.Instance.Settings.androidLoadingScreenWaitTimeBelow6_7;
         } else {
             TimeToWait = DesignData.Instance.Settings.androidLoadingScreenWaitTimeAbove7;
