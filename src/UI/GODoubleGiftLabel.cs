@@ -80,11 +80,11 @@ public class GODoubleGiftLabel : GameOverLabel
 
             //set the info that is going to display the GUntil next 
 
-            int untilTo500 = DesignData.Instance.Settings.currencyToBuyPlayerSkin - GameManager.Instance.userData.savedData.SoftCurrency;
-            if (untilTo500 > 0)
+            int coinsUntilNextPrize = DesignData.Instance.Settings.currencyToBuyPlayerSkin - GameManager.Instance.userData.savedData.SoftCurrency;
+            if (coinsUntilNextPrize > 0)
             {
                 untilNext.Activate();
-                untilNext.Init(untilTo500);
+                untilNext.Init(coinsUntilNextPrize);
                 untilNext.Animate(true);
             }
 
