@@ -62,7 +62,7 @@ public class NotificationPopup : MenuPopup
         noBtn.interactable = false;
         timer = Time.time + timeToWait;
 
-        GameManager.Instance.userData.savedData.NotificationPopupStatus = 2;
+        GameManager.Instance.userData.savedData.NotificationPopupStatus = ACCEPT;
 
         GameManager.Instance.RegisterGiftNotification();
     }
