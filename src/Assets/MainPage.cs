@@ -112,7 +112,7 @@ public class MainPage : AbstractMenuPage
 
         ActionsController.Instance.SendOnStartGame(GameManager.Instance.levelController.mainEndlessLevel, true);
 
-        UIManager.Instance.ChangePage(1);
+        UIManager.Instance.ChangePage((int)MenuPages.InGamePage);
     }
 
     public void OnChangeSoundButton()
@@ -317,7 +317,7 @@ public class MainPage : AbstractMenuPage
 
     public void OnUnlockedWorldButton()
     {
-        UIManager.Instance.ChangePage(3);
+        UIManager.Instance.ChangePage((int)MenuPages.GamemodsPage);
     }
 
 
@@ -359,7 +359,7 @@ public class MainPage : AbstractMenuPage
         ActionsController.Instance.SendPlayButtonSound();
         ActionsController.Instance.SendOnButtonEvent("MainPage-AboutUs");
 
-        UIManager.Instance.ChangePage(8);
+        UIManager.Instance.ChangePage((int)MenuPages.AboutUsPage);
     }
 
     public void OnStoreButton()
@@ -367,7 +367,7 @@ public class MainPage : AbstractMenuPage
         ActionsController.Instance.SendPlayButtonSound();
         ActionsController.Instance.SendOnButtonEvent("MainPage-Store");
 
-        UIManager.Instance.ChangePage(5);
+        UIManager.Instance.ChangePage((int)MenuPages.CharacterSelectPage);
     }
 
     public void OnLeaderboardsBtn()
@@ -383,7 +383,7 @@ public class MainPage : AbstractMenuPage
         ActionsController.Instance.SendPlayButtonSound();
         ActionsController.Instance.SendOnButtonEvent("MainPage-Levels");
 
-        UIManager.Instance.ChangePage(2);
+        UIManager.Instance.ChangePage((int)MenuPages.LevelSelectorPage);
     }
 
     public void OnModLevelPlage()
@@ -391,7 +391,7 @@ public class MainPage : AbstractMenuPage
         ActionsController.Instance.SendPlayButtonSound();
         ActionsController.Instance.SendOnButtonEvent("MainPage-Modes");
 
-        UIManager.Instance.ChangePage(3);
+        UIManager.Instance.ChangePage((int)MenuPages.GamemodsPage);
     }
 
     public void OnNoAdsButton()
@@ -540,7 +540,7 @@ public class MainPage : AbstractMenuPage
 
         GameManager.Instance.LoadDefault();
 
-        UIManager.Instance.ChangePage(0);
+        UIManager.Instance.ChangePage((int)MenuPages.MainPage);
     }
 
     public void SetLevelProgression()
@@ -556,7 +556,7 @@ public class MainPage : AbstractMenuPage
 
                 GameManager.Instance.LoadDefault();
 
-                UIManager.Instance.ChangePage(0);
+                UIManager.Instance.ChangePage((int)MenuPages.MainPage);
             }
         }
     }

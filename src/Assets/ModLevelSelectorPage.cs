@@ -80,7 +80,7 @@ public class ModLevelSelectorPage : AbstractMenuPage
         else
         {
             //in case this information does not exist in this point, yup, this is an error.. let's just re-root the player to the main page
-            UIManager.Instance.ChangePage(0);
+            UIManager.Instance.ChangePage((int)MenuPages.MainPage);
         }
     }
 

@@ -103,13 +103,13 @@ public class UIManager : MonoBehaviour
 
         MenuPages _menuPage = (MenuPages)_page;
 
-        if(currentPageIndex != 7)
+        if(currentPageIndex != (int)MenuPages.WinPage)
         {
             lastPageIndex = currentPageIndex;
         }
         else
         {
-            lastPageIndex = 0;
+            lastPageIndex = (int)MenuPages.MainPage;
         }
 
         if(currentPage != null && currentPage != menuPages[(int)_menuPage])
@@ -131,11 +131,11 @@ public class UIManager : MonoBehaviour
 
     public void BackPage()
     {
-        currentPageIndex = 0;
+        currentPageIndex = (int)MenuPages.MainPage;
 
-        if(lastPageIndex == 10)
+        if(lastPageIndex == (int)MenuPages.WinAPrizePage)
         {
-            lastPageIndex = 0;
+            lastPageIndex = (int)MenuPages.MainPage;
         }
 
         ChangePage(lastPageIndex);

@@ -108,7 +108,7 @@ public class CharacterSelectPage : AbstractMenuPage
 
 	public void OnSpinButton ()
 	{
-		UIManager.Instance.ChangePage (10);
+		UIManager.Instance.ChangePage ((int)MenuPages.WinAPrizePage);
 	}
 
 	public void OnStandardButton ()
@@ -148,7 +148,7 @@ public class CharacterSelectPage : AbstractMenuPage
 	{
 		GameManager.Instance.achManager.ClearUnlockedAchievements ();
 		ActionsController.Instance.SendPlayButtonSound ();
-		UIManager.Instance.ChangePage (0);
+		UIManager.Instance.ChangePage ((int)MenuPages.MainPage);
 	}
 	public void OnRestoreButton ()
 	{

@@ -25,7 +25,7 @@ public class CreditModePage : AbstractMenuPage
 	public void HomeButton ()
 	{
 		ActionsController.Instance.SendPlayButtonSound ();
-		UIManager.Instance.ChangePage (0);
+		UIManager.Instance.ChangePage ((int)MenuPages.MainPage);
 	}
 	public void OnFacebookBtn ()
 	{

@@ -68,7 +68,7 @@ public class GameLostPage : AbstractMenuPage
 	public void OnReplayButton ()
 	{
 		ActionsController.Instance.SendOnStartGame (GameManager.Instance.levelController.currentLevel, false);
-		UIManager.Instance.ChangePage (1);
+		UIManager.Instance.ChangePage ((int)MenuPages.InGamePage);
 		ActionsController.Instance.SendPlayButtonSound ();
 		ActionsController.Instance.SendOnButtonEvent ("GameLostPage-Replay");
 	}
@@ -95,7 +95,7 @@ public class GameLostPage : AbstractMenuPage
 	public void OnHomePage ()
 	{
 		ActionsController.Instance.SendOnButtonEvent ("GameLostPage-Home");
-		UIManager.Instance.ChangePage (0);
+		UIManager.Instance.ChangePage ((int)MenuPages.MainPage);
 		ActionsController.Instance.SendPlayButtonSound ();
 	}
 

@@ -4,6 +4,6 @@ public class GamemodsPage : AbstractMenuPage
 {
 	public void GoHome ()
 	{
-		UIManager.Instance.ChangePage (0);
+		UIManager.Instance.ChangePage ((int)MenuPages.MainPage);
 	}
 }
