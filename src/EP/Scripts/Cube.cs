@@ -216,10 +216,10 @@ namespace ExtendedPrimitives
       Corners[2].SetMapParams(r180, r90, new Vector2(sizeY2, sizeX3), fillet);
       Corners[3].SetMapParams(r270, r90, new Vector2(filletY3, sizeX3), fillet);
 
-      Corners[4].SetMapParams(0, -1.5707963f, new Vector2(filletY3, sizeX), fillet);
-      Corners[5].SetMapParams(-1.5707963f, -1.5707963f, new Vector2(sizeY2, sizeX), fillet);
-      Corners[6].SetMapParams(-3.1415925f, -1.5707963f, new Vector2(sizeY2, filletX2), fillet);
-      Corners[7].SetMapParams(-4.712389f, -1.5707963f, new Vector2(filletY3, filletX2), fillet);
+      Corners[4].SetMapParams(0, -r90, new Vector2(filletY3, sizeX), fillet);
+      Corners[5].SetMapParams(-r90, -r90, new Vector2(sizeY2, sizeX), fillet);
+      Corners[6].SetMapParams(-r180, -r90, new Vector2(sizeY2, filletX2), fillet);
+      Corners[7].SetMapParams(-r270, -r90, new Vector2(filletY3, filletX2), fillet);
 
       // vertical
       // with x, y inverted

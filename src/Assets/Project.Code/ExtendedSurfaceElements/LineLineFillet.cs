@@ -32,7 +32,7 @@ namespace ExtendedPrimitives
 			OriginXY = new Vector2(cornerXY.x + Mathf.Cos(originRate) * originDistance,
 				cornerXY.y + Mathf.Sin(originRate) * originDistance);
 
-			Length = -(3.1415925f - Mathf.Abs(angularLength));
+			Length = -(ElementsBase.r180 - Mathf.Abs(angularLength));
 			From = fromLineAngle + (270 * Mathf.Deg2Rad);
 		}
 

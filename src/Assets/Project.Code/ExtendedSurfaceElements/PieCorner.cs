@@ -58,7 +58,7 @@ namespace ExtendedPrimitives
 
 			for (int iy = 0; iy < DimensionY; iy++)
 			{
-				float theta = -1.5707963f * yStep * iy;
+				float theta = -r90 * yStep * iy;
 
 				float cos = Mathf.Cos(theta);
 				float sin = Mathf.Sin(theta);
@@ -100,7 +100,7 @@ namespace ExtendedPrimitives
 
 			for (int iy = 0; iy < DimensionY; iy++)
 			{
-				float theta = -1.5707963f * yStep * iy;
+				float theta = -r90 * yStep * iy;
 				float cos = Mathf.Cos(theta);
 				float sin = Mathf.Sin(theta);
 				profileNorms[iy] = new Vector3(cos * sign, 0, sin * sign);
