@@ -230,8 +230,8 @@ namespace ExtendedPrimitives
     void OnChangeUV()
     {
       float rad = Angle * Mathf.Deg2Rad;
-      float halfFilletInner = clampedFilletRadius * r90;
-      float halfFillet = clampedInnerFilletRadius * r90;
+      float filletArcLength = clampedFilletRadius * r90;
+      float innerFilletArcLength = clampedInnerFilletRadius * r90;
       Vector2 UVsoffset = new Vector2(0, 0);
 
       Vector3 cp = corner0[0, 0].Parent.Position;
@@ -244,11 +244,11 @@ namespace ExtendedPrimitives
       float bot2 = Height - clampedInnerFilletRadius * 2;
       float sizeX = Radius - InnerRadius;
 
-      UVsoffset.y += halfFillet;
-      _iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * halfFillet, UVsoffset)); UVsoffset.y += sizeX;
-      _radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * halfFilletInner, UVsoffset)); UVsoffset.y += bot;
-      radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * halfFilletInner, UVsoffset)); UVsoffset.y += sizeX;
-      iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * halfFillet, UVsoffset)); UVsoffset.y += bot2 + halfFillet;
+      UVsoffset.y += innerFilletArcLength;
+      _iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += sizeX;
+      _radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += bot;
+      radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += sizeX;
+      iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += bot2 + innerFilletArcLength;
       InnerConnection.SetUVSize(new Matrix2d(-Vector2.up * tot, Vector2.right * bot2, UVsoffset));
 
       Vector2 sOffset = new Vector2(UVsoffset.x + clampedFilletRadius, UVsoffset.y + clampedFilletRadius * 0.2f);

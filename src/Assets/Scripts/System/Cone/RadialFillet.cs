@@ -46,22 +46,22 @@ namespace ExtendedPrimitives
             {
                 float r = x * xStep * r360;
                 float r1 = r + r90;
-                float sina = Mathf.Cos(r);
-                float cosa = Mathf.Sin(r);
-                float sina1 = Mathf.Cos(r1);
-                float cosa1 = Mathf.Sin(r1);
+                float cos = Mathf.Cos(r);
+                float sin = Mathf.Sin(r);
+                float cos1 = Mathf.Cos(r1);
+                float sin1 = Mathf.Sin(r1);
                 for (int y = 0; y < DimensionY; y++)
                 {
                     Vector3 v1 = profilePos[y];
                     Vector3 n1 = profileNormals[y];
                     Vector3 newPos = Vector3.zero;
-                    newPos.x = sina * v1.x + sina1 * -v1.z;
+                    newPos.x = cos * v1.x + cos1 * -v1.z;
                     newPos.y = v1.y;
-                    newPos.z = cosa * v1.x + cosa1 * -v1.z;
+                    newPos.z = sin * v1.x + sin1 * -v1.z;
                     Vector3 newNorm = Vector3.zero;
-                    newNorm.x = sina * n1.x + sina1 * -n1.z;
+                    newNorm.x = cos * n1.x + cos1 * -n1.z;
                     newNorm.y = n1.y;
-                    newNorm.z = cosa * n1.x + cosa1 * -n1.z;
+                    newNorm.z = sin * n1.x + sin1 * -n1.z;
                     this[x, y].Parent.Position = newPos;
                     this[x, y].Parent.Normal = newNorm;
                 }
