@@ -71,14 +71,14 @@ public class LevelLoaderManager : MonoBehaviour
 		levelLoader.Clear();
 		levelLoader.instantiateOffset = layersSpacing;
 		levelGenerator.worldPosition = Cohort.mainEndlessWorld;
-		LayerStruct[] arro = new LayerStruct[2];
-		LayerStruct arr;
-		arr = new LayerStruct();
-		arr.layers = new List<int>() { layerId };
-		arro[0] = arr;
-		arro[1] = arr;
+		LayerStruct[] chunks = new LayerStruct[2];
+		LayerStruct chunk;
+		chunk = new LayerStruct();
+		chunk.layers = new List<int>() { layerId };
+		chunks[0] = chunk;
+		chunks[1] = chunk;
 		levelLoader.parentOfLayers = this.transform;
-		levelLoader.LoadLevel(new LevelData("test", arro), Cohort.mainEndlessWorld);
+		levelLoader.LoadLevel(new LevelData("test", chunks), Cohort.mainEndlessWorld);
 		
 		levelLoader.parentOfLayers = null;
 	}

@@ -125,10 +125,10 @@ namespace ExtendedPrimitives
         //Size
         private void OnChangeSize()
         {
-            float k1 = Height;
-            float k2 = 0;
-            Vector3 top = new Vector3(TopRadius, k1, 0);
-            Vector3 bottom = new Vector3(BottomRadius, k2, 0);
+            float topY = Height;
+            float bottomY = 0;
+            Vector3 top = new Vector3(TopRadius, topY, 0);
+            Vector3 bottom = new Vector3(BottomRadius, bottomY, 0);
             float a = Mathf.Atan2(Height, (TopRadius - BottomRadius)); // plane line angle and axis
             float angleTop = r180 - a; // plane line angle and side
             float angleBottom = r180 - angleTop; // around plane line angle
@@ -142,12 +142,12 @@ namespace ExtendedPrimitives
             float bisectorAngleBottom = a + angleFilletBottom / 2;
             Vector3 bisectorVectorBottom = new Vector3(Mathf.Cos(bisectorAngleBottom), Mathf.Sin(bisectorAngleBottom), 0);
 
-            float g1 = Mathf.Abs(BottomRadius * bisectorVectorBottom.y / bisectorVectorBottom.x);
+            float maxBottomFilletRadius = Mathf.Abs(BottomRadius * bisectorVectorBottom.y / bisectorVectorBottom.x);
             clampedBottomFilletRadius = Mathf.Clamp(BottomFilletRadius, 0, Height / 2);
-            clampedBottomFilletRadius = Mathf.Clamp(clampedBottomFilletRadius, 0, g1);
-            float g2 = Mathf.Abs(TopRadius * bisectorVectorTop.y / bisectorVectorTop.x);
+            clampedBottomFilletRadius = Mathf.Clamp(clampedBottomFilletRadius, 0, maxBottomFilletRadius);
+            float maxTopFilletRadius = Mathf.Abs(TopRadius * bisectorVectorTop.y / bisectorVectorTop.x);
             clampedTopFilletRadius = Mathf.Clamp(TopFilletRadius, 0, Height / 2);
-            clampedTopFilletRadius = Mathf.Clamp(clampedTopFilletRadius, 0, g2);
+            clampedTopFilletRadius = Mathf.Clamp(clampedTopFilletRadius, 0, maxTopFilletRadius);
 
             topFillet.SetSizeParams(top, r180, angleFilletTop, clampedTopFilletRadius, FlipNormals);
             bottomFillet.SetSizeParams(bottom, a, angleFilletBottom, clampedBottomFilletRadius, FlipNormals);
@@ -165,10 +165,10 @@ namespace ExtendedPrimitives
             m.normals = mNormals;
 
             ObjectBounds = new Bounds();
-            ObjectBounds.Encapsulate(new Vector3(BottomRadius * 1.1f, k2, BottomRadius * 1.1f));
-            ObjectBounds.Encapsulate(new Vector3(-BottomRadius * 1.1f, k2, -BottomRadius * 1.1f));
-            ObjectBounds.Encapsulate(new Vector3(TopRadius * 1.1f, k1, TopRadius * 1.1f));
-            ObjectBounds.Encapsulate(new Vector3(-TopRadius * 1.1f, k1, -TopRadius * 1.1f));
+            ObjectBounds.Encapsulate(new Vector3(BottomRadius * 1.1f, bottomY, BottomRadius * 1.1f));
+            ObjectBounds.Encapsulate(new Vector3(-BottomRadius * 1.1f, bottomY, -BottomRadius * 1.1f));
+            ObjectBounds.Encapsulate(new Vector3(TopRadius * 1.1f, topY, TopRadius * 1.1f));
+            ObjectBounds.Encapsulate(new Vector3(-TopRadius * 1.1f, topY, -TopRadius * 1.1f));
             m.bounds = ObjectBounds;
         }
 
@@ -181,19 +181,19 @@ namespace ExtendedPrimitives
         private void OnChangeUV()
         {
             float rMax = Mathf.Max(TopRadius, BottomRadius);
-            Vector2 vg1 = new Vector2(rMax * r360,
+            Vector2 topFilletUVSize = new Vector2(rMax * r360,
                 topFillet.fillet.Length * clampedTopFilletRadius);
-            Vector2 vg2 = new Vector2(vg1.x,
+            Vector2 bottomFilletUVSize = new Vector2(topFilletUVSize.x,
                 bottomFillet.fillet.Length * clampedBottomFilletRadius);
-            float offsetY = -vg2.y;
+            float offsetY = -bottomFilletUVSize.y;
             bottomFillet.SetMapParams(new Matrix2d(
-                Vector2.right * vg2.x, Vector2.up * vg2.y, new Vector2(0, offsetY)));
+                Vector2.right * bottomFilletUVSize.x, Vector2.up * bottomFilletUVSize.y, new Vector2(0, offsetY)));
 
-            offsetY += Height - vg1.y  
+            offsetY += Height - topFilletUVSize.y  
                 - clampedBottomFilletRadius 
                 - clampedTopFilletRadius;
             topFillet.SetMapParams(new Matrix2d(
-                Vector2.right * vg1.x, Vector2.up * vg1.y, new Vector2(0, offsetY)));
+                Vector2.right * topFilletUVSize.x, Vector2.up * topFilletUVSize.y, new Vector2(0, offsetY)));
 
             offsetY += rMax * 1.05f;
             topCap.SetMapParams(new Matrix2d(Vector2.right * TopRadius,

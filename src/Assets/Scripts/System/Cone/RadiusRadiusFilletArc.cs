@@ -23,10 +23,10 @@ namespace ExtendedPrimitives
                 StartAngle = angleTo + Mathf.PI / 2f;
 
             AngularLength = Mathf.PI - Mathf.Abs(angularLength);
-            float z = filletRadius / Mathf.Sin(angularLength / 2);
-            float divB_MdivID = angleFrom + angularLength / 2 + (angularLength > 0 ? 0 : Mathf.PI);
-            Vector3 vector3 = new Vector3(Mathf.Cos(divB_MdivID) * z, 0f, Mathf.Sin(divB_MdivID) * z);
-            Center = lineIntersection + vector3;
+            float centerDistance = filletRadius / Mathf.Sin(angularLength / 2);
+            float bisectorAngle = angleFrom + angularLength / 2 + (angularLength > 0 ? 0 : Mathf.PI);
+            Vector3 toCenter = new Vector3(Mathf.Cos(bisectorAngle) * centerDistance, 0f, Mathf.Sin(bisectorAngle) * centerDistance);
+            Center = lineIntersection + toCenter;
         }
     }
 }
