@@ -238,18 +238,17 @@ namespace ExtendedPrimitives
       float bias = Mathf.Atan2(cp.z, cp.x);
       float decl = (rad - bias * 2);
       float total = decl * Radius;
-      float tot = total;
 
       float bot = Height - clampedFilletRadius * 2;
       float bot2 = Height - clampedInnerFilletRadius * 2;
       float sizeX = Radius - InnerRadius;
 
       UVsoffset.y += innerFilletArcLength;
-      _iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += sizeX;
-      _radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += bot;
-      radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += sizeX;
-      iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += bot2 + innerFilletArcLength;
-      InnerConnection.SetUVSize(new Matrix2d(-Vector2.up * tot, Vector2.right * bot2, UVsoffset));
+      _iradiusArc.SetUVParams(new Matrix2d(Vector2.right * total, -Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += sizeX;
+      _radiusArc.SetUVParams(new Matrix2d(Vector2.right * total, -Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += bot;
+      radiusArc.SetUVParams(new Matrix2d(Vector2.right * total, Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += sizeX;
+      iradiusArc.SetUVParams(new Matrix2d(Vector2.right * total, Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += bot2 + innerFilletArcLength;
+      InnerConnection.SetUVSize(new Matrix2d(-Vector2.up * total, Vector2.right * bot2, UVsoffset));
 
       Vector2 sOffset = new Vector2(UVsoffset.x + clampedFilletRadius, UVsoffset.y + clampedFilletRadius * 0.2f);
       Vector2 offset;

@@ -105,7 +105,6 @@ namespace ExtendedPrimitives
 
             for (int j = 0; j < Elements.Count; j++)
             {
-                int i = j;
                 Elements[j].Primitive.Height = Elements[j].Value*nH;
                 float originY = Elements[j].OriginY * nH;
                 Elements[j].Primitive.BottomRadius = Mathf.LerpUnclamped(BottomRadius, TopRadius, 
@@ -113,7 +112,7 @@ namespace ExtendedPrimitives
                 Elements[j].Primitive.TopRadius = Mathf.LerpUnclamped(BottomRadius, TopRadius, 
                     Elements[j].NormalizedTopRadius);
 
-                Elements[i].Primitive.transform.localPosition = new Vector3(0, originY, 0);
+                Elements[j].Primitive.transform.localPosition = new Vector3(0, originY, 0);
                 Elements[j].Primitive.Apply();
             }
         }

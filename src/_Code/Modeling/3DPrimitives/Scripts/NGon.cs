@@ -373,8 +373,7 @@ namespace ExtendedPrimitives {
 				float angle = r360 / Sides;
 				Vector2 v1 = new Vector2(Mathf.Cos(angle) * TopRadius, Mathf.Sin(angle) * TopRadius);
 
-				float h = Vector2.Distance(v0, v1);
-				return h;
+				return Vector2.Distance(v0, v1);
 			}
 		}
 
@@ -386,8 +385,7 @@ namespace ExtendedPrimitives {
 				float angle = r360 / Sides;
 				Vector2 v1 = new Vector2(Mathf.Cos(angle) * BottomRadius, Mathf.Sin(angle) * BottomRadius);
 
-				float h = Vector2.Distance(v0, v1);
-				return h;
+				return Vector2.Distance(v0, v1);
 			}
 		}
 		#endregion
