@@ -230,26 +230,25 @@ namespace ExtendedPrimitives
     void OnChangeUV()
     {
       float rad = Angle * Mathf.Deg2Rad;
-      float halfFilletInner = clampedFilletRadius * r90;
-      float halfFillet = clampedInnerFilletRadius * r90;
+      float filletArcLength = clampedFilletRadius * r90;
+      float innerFilletArcLength = clampedInnerFilletRadius * r90;
       Vector2 UVsoffset = new Vector2(0, 0);
 
       Vector3 cp = corner0[0, 0].Parent.Position;
       float bias = Mathf.Atan2(cp.z, cp.x);
       float decl = (rad - bias * 2);
       float total = decl * Radius;
-      float tot = total;
 
       float bot = Height - clampedFilletRadius * 2;
       float bot2 = Height - clampedInnerFilletRadius * 2;
       float sizeX = Radius - InnerRadius;
 
-      UVsoffset.y += halfFillet;
-      _iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * halfFillet, UVsoffset)); UVsoffset.y += sizeX;
-      _radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, -Vector2.up * halfFilletInner, UVsoffset)); UVsoffset.y += bot;
-      radiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * halfFilletInner, UVsoffset)); UVsoffset.y += sizeX;
-      iradiusArc.SetUVParams(new Matrix2d(Vector2.right * tot, Vector2.up * halfFillet, UVsoffset)); UVsoffset.y += bot2 + halfFillet;
-      InnerConnection.SetUVSize(new Matrix2d(-Vector2.up * tot, Vector2.right * bot2, UVsoffset));
+      UVsoffset.y += innerFilletArcLength;
+      _iradiusArc.SetUVParams(new Matrix2d(Vector2.right * total, -Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += sizeX;
+      _radiusArc.SetUVParams(new Matrix2d(Vector2.right * total, -Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += bot;
+      radiusArc.SetUVParams(new Matrix2d(Vector2.right * total, Vector2.up * filletArcLength, UVsoffset)); UVsoffset.y += sizeX;
+      iradiusArc.SetUVParams(new Matrix2d(Vector2.right * total, Vector2.up * innerFilletArcLength, UVsoffset)); UVsoffset.y += bot2 + innerFilletArcLength;
+      InnerConnection.SetUVSize(new Matrix2d(-Vector2.up * total, Vector2.right * bot2, UVsoffset));
 
       Vector2 sOffset = new Vector2(UVsoffset.x + clampedFilletRadius, UVsoffset.y + clampedFilletRadius * 0.2f);
       Vector2 offset;
