@@ -168,7 +168,7 @@ public class ModData : MonoBehaviour
 	public void OnLevelsButton ()
 	{
 		GameManager.Instance.userData.currentSession.currentPageLevel = new LevelParameters (levels.ConvertAll (_l => _l.level).ToArray (), extremeLevels.ConvertAll (_l => _l.level).ToArray (), GameManager.Instance.userData.savedData.GetOrCreateModInfo (playerType, world), playerType, world, lava);
-		UIManager.Instance.ChangePage (4);
+		UIManager.Instance.ChangePage ((int) MenuPages.ModLevelSelectorPage);
 	}
 
 	public void OnPlayNormalMode ()
@@ -227,7 +227,7 @@ public class ModData : MonoBehaviour
 		GameManager.Instance.levelLoader.LoadLevel (_lvlInfo.level, world, _lvlS, null, 0, true, null);
 		_lvlInfo.finishTarget = GameManager.Instance.levelLoader.layersCount;
 		_lvlInfo.isLastLevel = _playIndex == levels.Count - 1;
-		UIManager.Instance.ChangePage (1);
+		UIManager.Instance.ChangePage ((int) MenuPages.InGamePage);
 	}
 
 	private void OnNormalLevelFinished ()
@@ -235,15 +235,15 @@ public class ModData : MonoBehaviour
 		var _levelsSteps = GameManager.Instance.userData.savedData.GetModUnlockedLevel (playerType, world);
 
 		if (_levelsSteps == levels.Count)
-			UIManager.Instance.ChangePage (12);
+			UIManager.Instance.ChangePage ((int) MenuPages.CreditModePage);
 		else
-			UIManager.Instance.ChangePage (15);
+			UIManager.Instance.ChangePage ((int) MenuPages.WinEndlessPage);
 	}
 
 	private void OnNormalLevelLost (int _score)
 	{
 		var _data = GameManager.Instance.userData.savedData.GetOrCreateModInfo (playerType, world);
-		UIManager.Instance.ChangePage (6);
+		UIManager.Instance.ChangePage ((int) MenuPages.GameOverPage);
 	}
 
 	private void OnNormalLevelContinue ()
@@ -262,7 +262,7 @@ public class ModData : MonoBehaviour
 	private void OnLevelLost (int _score)
 	{
 		OnPlayerDeath ();
-		UIManager.Instance.ChangePage (6);
+		UIManager.Instance.ChangePage ((int) MenuPages.GameOverPage);
 	}
 
 	public void OnPlayEndlessMode ()
@@ -313,7 +313,7 @@ public class ModData : MonoBehaviour
 		ActionsController.Instance.SendOnStartGame (_lvlInfo, false);
 		GameManager.Instance.levelLoader.LoadLevel (_lvlInfo.level, world, _lvlS, null, 0, true, null);
 		_lvlInfo.finishTarget = GameManager.Instance.levelLoader.layersCount;
-		UIManager.Instance.ChangePage (1);
+		UIManager.Instance.ChangePage ((int) MenuPages.InGamePage);
 	}
 
 	public void OnEndlessLevelLost (int _score)
@@ -321,7 +321,7 @@ public class ModData : MonoBehaviour
 		var _data = GameManager.Instance.userData.savedData.GetOrCreateModInfo (playerType, world);
 		if (_score > _data.CurrentEndlessLevel)
 		{
-			UIManager.Instance.ChangePage (6);
+			UIManager.Instance.ChangePage ((int) MenuPages.GameOverPage);
 			_data.CurrentBestScore = _score;
 			ActionsController.Instance.SendOnBestScore ();
 			GameManager.Instance.projectSDK.PostToLeaderboard (leaderboardId, _score);
@@ -331,7 +331,7 @@ public class ModData : MonoBehaviour
 		}
 		else
 		{
-			UIManager.Instance.ChangePage (6);
+			UIManager.Instance.ChangePage ((int) MenuPages.GameOverPage);
 		}
 	}
 

@@ -68,7 +68,7 @@ public class LevelSelectorMode : LevelSelectorBase
         }
         else
         {
-            UIManager.Instance.ChangePage(4);
+            UIManager.Instance.ChangePage((int)MenuPages.ModLevelSelectorPage);
         }
     }
 
@@ -110,6 +110,6 @@ public class LevelSelectorMode : LevelSelectorBase
     public override void OnUnlockAction()
     {
         base.OnUnlockAction();
-        UIManager.Instance.ChangePage(4);
+        UIManager.Instance.ChangePage((int)MenuPages.ModLevelSelectorPage);
     }
 }

@@ -49,7 +49,7 @@ public class LevelSelectorStandard : LevelSelectorBase
     {
         if(unlockLevel == null)
         {
-            UIManager.Instance.ChangePage(11);
+            UIManager.Instance.ChangePage((int)MenuPages.CreditPage);
         }
         else
         {
