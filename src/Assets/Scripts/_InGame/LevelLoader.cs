@@ -570,9 +570,9 @@ public class LevelLoader : MonoBehaviour
 
         LayerPrefab newLayer = Instantiate(Layers[_nextIndex], parentOfLayers) as LayerPrefab;
         Vector3 position = GetPositionWithRestrictions(new Vector3(
-                                    (float)(newLayer.LayerSize / 2f) * directionSetter.x,
-                                    (float)(newLayer.LayerSize / 2f) * directionSetter.y,
-                                    (float)(newLayer.LayerSize / 2f) * directionSetter.z) + lastPosition) + new Vector3(_fromXPosition, 0, 0);
+                                    (newLayer.LayerSize / 2f) * directionSetter.x,
+                                    (newLayer.LayerSize / 2f) * directionSetter.y,
+                                    (newLayer.LayerSize / 2f) * directionSetter.z) + lastPosition) + new Vector3(_fromXPosition, 0, 0);
 
         if (layerCount > 0)
         {
@@ -711,9 +711,9 @@ public class LevelLoader : MonoBehaviour
     public void SetFinishLayer()
     {
         Vector3 position = GetPositionWithRestrictions(new Vector3(
-                                   (float)(Layers[finishLayer].LayerSize / 2f) * directionSetter.x,
-                                   (float)(Layers[finishLayer].LayerSize / 2f) * directionSetter.y,
-                                   (float)(Layers[finishLayer].LayerSize / 2f) * directionSetter.z) + lastPosition);
+                                   (Layers[finishLayer].LayerSize / 2f) * directionSetter.x,
+                                   (Layers[finishLayer].LayerSize / 2f) * directionSetter.y,
+                                   (Layers[finishLayer].LayerSize / 2f) * directionSetter.z) + lastPosition);
 
         if (layerCount > 0)
         {
@@ -914,10 +914,10 @@ public class LevelLoader : MonoBehaviour
             else
             {
                 if (DesignData.Instance.Settings.IsStageGame)
-                    return new LevelData((string)input["Name"], LoadSavedLayersIndexes(isEndless, readStageIndex));
+                    return new LevelData(input["Name"], LoadSavedLayersIndexes(isEndless, readStageIndex));
                 else
                 {
-                    return new LevelData((string)input["Name"], LoadSavedLayersIndexes(isEndless));
+                    return new LevelData(input["Name"], LoadSavedLayersIndexes(isEndless));
                 }
             }
         }

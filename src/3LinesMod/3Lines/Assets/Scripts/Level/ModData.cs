@@ -122,20 +122,20 @@ public class ModData : MonoBehaviour
 			_levelinfo.CurrentStars == 2 ? thirdStarLimit : -1;
 			uiEndlessMaxScore.text = _levelinfo.CurrentBestScore + (_nextStar >= 0 ? "/" + _nextStar : string.Empty);
 
-			levelsProgress.value = (float) (_levelinfo.CurrentUnlockedLevel - 1) / (float) levels.Count;
+			levelsProgress.value = (float) (_levelinfo.CurrentUnlockedLevel - 1) / levels.Count;
 
-			float _fill = (float) _levelinfo.CurrentBestScore / (float) firstStarLimit;
+			float _fill = (float) _levelinfo.CurrentBestScore / firstStarLimit;
 			if (_fill > 0)
 				_fill = _fill * 0.8f + progressionStarOffset;
 
 			starOneProgress.fillAmount = _fill;
 			_fill = (float) (_levelinfo.CurrentBestScore - firstStarLimit) /
-			(float) (secondStarLimit - firstStarLimit);
+			(secondStarLimit - firstStarLimit);
 
 			if (_fill > 0)
 				_fill = _fill * 0.8f + progressionStarOffset;
 			starTwoProgress.fillAmount = _fill;
-			_fill = (float) (_levelinfo.CurrentBestScore - secondStarLimit) / (float) (thirdStarLimit - secondStarLimit);
+			_fill = (float) (_levelinfo.CurrentBestScore - secondStarLimit) / (thirdStarLimit - secondStarLimit);
 
 			if (_fill > 0)
 				_fill = _fill * 0.8f + progressionStarOffset;
