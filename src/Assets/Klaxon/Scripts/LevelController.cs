@@ -390,8 +390,7 @@ public class LevelController : MonoBehaviour
             if (DesignData.Instance.Settings.randomStageEndlessLevels.Count > 0)
             {
                 int _index_SavedIndex = GameManager.Instance.levelLoader.GetSavedREndlessInxed();
-                bool _condition = stageREndlessIndex == -1 && _index_SavedIndex == -1;
-                if (_condition)
+                if (stageREndlessIndex == -1 && _index_SavedIndex == -1)
                 {
                     int _i = UnityEngine.Random.Range(0, DesignData.Instance.Settings.randomStageEndlessLevels.Count);
                     stageREndlessIndex = _i;

@@ -861,9 +861,7 @@ public class LevelLoader : MonoBehaviour
                 layerList.Add(input["Layers"][i]);
             }
 
-            LevelData level = new LevelData(input["Name"], layerList);
-
-            return level;
+            return new LevelData(input["Name"], layerList);
         }
         else
         {
