@@ -389,8 +389,8 @@ public class LevelController : MonoBehaviour
 
             if (DesignData.Instance.Settings.randomStageEndlessLevels.Count > 0)
             {
-                int _index_SavedIndex = GameManager.Instance.levelLoader.GetSavedREndlessInxed();
-                if (stageREndlessIndex == -1 && _index_SavedIndex == -1)
+                int _savedIndex = GameManager.Instance.levelLoader.GetSavedREndlessInxed();
+                if (stageREndlessIndex == -1 && _savedIndex == -1)
                 {
                     int _i = UnityEngine.Random.Range(0, DesignData.Instance.Settings.randomStageEndlessLevels.Count);
                     stageREndlessIndex = _i;
@@ -398,8 +398,8 @@ public class LevelController : MonoBehaviour
                 }
                 else
                 {
-                    if (_index_SavedIndex != -1)
-                        stageREndlessIndex = _index_SavedIndex;
+                    if (_savedIndex != -1)
+                        stageREndlessIndex = _savedIndex;
 
                     lvls = DesignData.Instance.Settings.randomStageEndlessLevels[stageREndlessIndex].stages;
                 }
