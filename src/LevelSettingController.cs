@@ -82,13 +82,13 @@ public class LevelSettingController {
     private void SetupColor (GameObject _parent) {
         if (levelSetting.color != null && levelSetting.color.Count > 0) {
             MeshRenderer[] renderers = _parent.GetComponentsInChildren<MeshRenderer>();
-            int randomColor = levelSetting.color[layerNumber % levelSetting.color.Count];
+            int colorIndex = levelSetting.color[layerNumber % levelSetting.color.Count];
             string colorName = string.Empty;
-            if (randomColor > 1) {
+            if (colorIndex > 1) {
                 for (int i = 0; i < renderers.Length; i++) {
                     colorName = string.Empty;
                     if (renderers[i] != null && renderers[i].sharedMaterial != null) {
-                        colorName = renderers[i].sharedMaterial.name + randomColor;
+                        colorName = renderers[i].sharedMaterial.name + colorIndex;
                         Material mat = DesignData.Instance.Settings.environmentSkin.GetMaterial(colorName);
                         if (mat != null) {
                             renderers[i].sharedMaterial = mat;
