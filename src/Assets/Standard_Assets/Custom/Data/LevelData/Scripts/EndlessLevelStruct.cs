@@ -27,16 +27,16 @@ public class EndlessLevelStruct : PropertyAttribute {
 		return new LevelStruct(level, environmentName, true, levelDuration, finishLayers, shapeName, scaleSetting, positionSetting, colorSetting, rotationSetting, innerCapIndex);
     }
 
-    private List<int> GetStrippedLevels(string _level)
+    private List<int> GetStrippedLevels(string _layers)
     {
         List<int> list = new List<int>();
-        string[] split = _level.Split(',');
-        foreach (string er in split)
+        string[] split = _layers.Split(',');
+        foreach (string part in split)
         {
-            int li = 0;
-            if (int.TryParse(er, out li))
+            int layer = 0;
+            if (int.TryParse(part, out layer))
             {
-                list.Add(li);
+                list.Add(layer);
             }
         }
         return list;

@@ -67,16 +67,16 @@ public class LevelStruct : PropertyAttribute
         }
     }
 
-    private List<int> GetStrippedLevels(string _level)
+    private List<int> GetStrippedLevels(string _layers)
     {
         List<int> list = new List<int>();
-        string[] split = _level.Split(',');
-        foreach (string er in split)
+        string[] split = _layers.Split(',');
+        foreach (string part in split)
         {
-            int li = 0;
-            if (int.TryParse(er, out li))
+            int layer = 0;
+            if (int.TryParse(part, out layer))
             {
-                list.Add(li);
+                list.Add(layer);
             }
         }
         return list;
