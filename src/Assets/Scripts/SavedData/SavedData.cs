@@ -416,7 +416,7 @@ public class SavedData
 
     public ModInformation GetOrCreateModInfo(PlayerType _type, World _world)
     {
-        return GetOrCreateModInfo(GetLevelName(_type, _world), _world);
+        return GetOrCreateModInfo(GetModName(_type, _world), _world);
     }
 
     public ModInformation GetOrCreateModInfo(string _modName, World _world = World.None)
@@ -447,7 +447,7 @@ public class SavedData
         }
     }
 
-    private string GetLevelName(PlayerType _type, World _world)
+    private string GetModName(PlayerType _type, World _world)
     {
         return _type.ToString() + "_" + _world.ToString();
     }
