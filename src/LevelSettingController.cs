@@ -45,7 +45,7 @@ public class LevelSettingController {
         if (levelSetting.innerCap != null) {
             if (_parent.childCount <= 0) { return; }
             Transform innerNbParent = _parent.GetChild(0);
-            GameObject innerCap = GameObject.Instantiate(levelSetting.innerCap, innerNbParent) as GameObject;
+            GameObject innerCap = GameObject.Instantiate(levelSetting.innerCap, innerNbParent);
             MeshRenderer[] meshRenderers = innerCap.transform.GetComponentsInChildren<MeshRenderer>();
             for (int i = 0; i < meshRenderers.Length; i++) {
                 if (meshRenderers[i].sharedMaterial != null) {

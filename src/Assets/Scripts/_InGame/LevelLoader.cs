@@ -568,7 +568,7 @@ public class LevelLoader : MonoBehaviour
             return;
         }
 
-        LayerPrefab newLayer = Instantiate(Layers[_nextIndex], parentOfLayers) as LayerPrefab;
+        LayerPrefab newLayer = Instantiate(Layers[_nextIndex], parentOfLayers);
         Vector3 position = GetPositionWithRestrictions(new Vector3(
                                     (newLayer.LayerSize / 2f) * directionSetter.x,
                                     (newLayer.LayerSize / 2f) * directionSetter.y,
@@ -663,7 +663,7 @@ public class LevelLoader : MonoBehaviour
         {
             position -= spacingBetweenLayer;
             if (spacingBetweenLayer != Vector3.zero && spacingPrefab != null) {
-                LayerPrefab spacingLayer = Instantiate(spacingPrefab, position, Quaternion.identity, parentOfLayers) as LayerPrefab;
+                LayerPrefab spacingLayer = Instantiate(spacingPrefab, position, Quaternion.identity, parentOfLayers);
                 instantiatedObjects.Add(spacingLayer);
             }
         }
